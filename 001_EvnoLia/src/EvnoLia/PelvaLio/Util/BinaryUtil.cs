@@ -1,0 +1,35 @@
+using System.Runtime.Serialization.Formatters.Binary;
+using RemObjects.SDK.Types;
+
+namespace EvnoLia.PelvaLio.Util
+{
+    public static class BinaryUtil
+	{
+		public static Binary SerializaObjeto(object objeto)
+		{
+            BinaryFormatter b = new BinaryFormatter();
+            Binary retorno = new Binary();
+
+			b.Serialize(retorno, objeto);
+			
+			return retorno;
+		}
+		
+		public static object DeserializaObjeto(Binary bin)
+		{
+			return DeserializaObjeto<object>(bin);
+		}
+		
+		public static T DeserializaObjeto<T>(Binary bin)
+		{
+			BinaryFormatter b = new BinaryFormatter();
+			
+			if(bin == null)
+			{
+				return default(T);
+			}
+			
+			return (T)b.Deserialize(bin);
+		}
+	}
+}

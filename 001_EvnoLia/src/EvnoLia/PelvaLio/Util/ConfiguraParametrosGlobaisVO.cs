@@ -1,0 +1,18 @@
+using System;
+using System.Collections.Generic;
+using EvnoLia.PelvaLio.Common;
+
+namespace EvnoLia.PelvaLio.Util
+{
+    [Serializable]
+    public class ConfiguraParametrosGlobaisVO
+    {
+        private IList<ClasseParametroVO> classeParametro;
+
+        public IList<ClasseParametroVO> ClasseParametro
+        {
+            get { return classeParametro; }
+            set { classeParametro = value; }
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+using EvnoLia.PelvaLio.Common;
+
+namespace EvnoLia.PelvaLio.Util
+{
+    [Serializable]
+    public class DetalheFiltroImplicito
+    {
+        public bool Marcado { get; set; }
+
+        public long Id { get; set; }
+        
+        public string Denominacao { get; set; }
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+using System.Collections.Generic;
+using EvnoLia.PelvaLio.Common;
+
+namespace EvnoLia.PelvaLio.Util
+{
+    [Serializable]
+    public class ValorVariavel
+    {
+        public string Id { get; set; }
+
+        public string Nome { get; set; }
+
+        public object Valor { get; set; }
+
+        public EspecieValorParametro Tipo { get; set; }
+
+        public IList<PermissaoVariavel> PermissoesExigidas { get; set; }
+    }
+}
