@@ -1233,10 +1233,9 @@ namespace Adaptive.Launcher
             {
                 var ret = Path.GetDirectoryName(path);
                 logger.Debug(ret);
-                if (SOWindows)
-                    if (ret.Length > 0)
-                        if (ret[0] == '\\')
-                            ret = ret.Remove(0, 1);
+                if (ret.Length > 0)
+                    if (ret[0] == Path.DirectorySeparatorChar)
+                        ret = ret.Remove(0, 1);
                 logger.Debug(ret);
                 return ret;
             }
@@ -1587,7 +1586,7 @@ namespace Adaptive.Launcher
         {
             using (WebClient client = new WebClient())
             {
-                return downloadArquivo(true, Path.GetDirectoryName(diretorio), Path.GetDirectoryName(url).Replace(@"\", @"/").Replace(@"https:/", @"https://"), @"/" + Path.GetFileName(url), client, 100, false, new List<string>(), out msgErro);
+                return downloadArquivo(true, Path.GetDirectoryName(diretorio), Path.GetDirectoryName(url).Replace(@"\", @"/").Replace(@"https:/", @"https://").Replace(@"http:/", @"http://"), @"/" + Path.GetFileName(url), client, 100, false, new List<string>(), out msgErro);
             }
         }
         private bool downloadArquivo(bool manual, string diretorio, string url, string file, WebClient client, int percentualProgresso, out string msgErro)
@@ -2485,9 +2484,9 @@ namespace Adaptive.Launcher
                     porta = (int)args["porta"],
                     chave = (string)args["chave"]
                 };
-                var modoHE = ModoConfiguracao.Producao;
+                var modoHE = ModoConfiguracao.Retaguarda;
                 if (dados.porta == 0 && dados.chave == "RzBusiness")
-                    modoHE = ModoConfiguracao.Demo;
+                    modoHE = ModoConfiguracao.Rz;
                 Application.Run(new FormStatusAtualizacao(this, false, dados, modoHE));
             }
         }

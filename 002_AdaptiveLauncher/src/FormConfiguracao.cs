@@ -10,10 +10,7 @@ using Adaptive.Launcher.Util;
 using System.Diagnostics.CodeAnalysis;
 using Adaptive.Launcher.Properties;
 using EvnoLia.PelvaLio.Util;
-using EvnoLia.PelvaLio.Security;
 using Newtonsoft.Json;
-using EvnoLia.AdaptiveRz.Naming;
-using EvnoLia.PelvaLio.Util.GracefullTcpDisconnect;
 using System.Data;
 
 namespace Adaptive.Launcher
@@ -99,13 +96,13 @@ namespace Adaptive.Launcher
             {
                 // Only this mode reads the stored config. Other modes keep the default
                 // ConfigAdaptiveLauncher, and the domain is prefilled only here.
-                if (modo == ModoConfiguracao.mcFRENTECAIXA)
+                if (modo == ModoConfiguracao.FrenteDeCaixa)
                 {
-                    // Carrega dominio (caso existente) do bloco [SolralorUpdateService] chave 'Config' do adaptivecnf.ini.
+                    // Carrega dominio (caso existente) do bloco [PetrosUpdateService] chave 'Config' do adaptivecnf.ini.
                     var r = AdaptiveCNF.ReadINI();
-                    if (r.ContainsKey("SolralorUpdateService") && r["SolralorUpdateService"].ContainsKey("Config"))
+                    if (r.ContainsKey("PetrosUpdateService") && r["PetrosUpdateService"].ContainsKey("Config"))
                     {
-                        var cfg = PelvaLioHelper.DecryptRijndael(r["SolralorUpdateService"]["Config"]);
+                        var cfg = PelvaLioHelper.DecryptRijndael(r["PetrosUpdateService"]["Config"]);
                         config = (ConfigAdaptiveLauncher)JsonConvert.DeserializeObject(cfg, typeof(ConfigAdaptiveLauncher));
                         logger.Debug("config=" + config);
                     }
@@ -118,7 +115,7 @@ namespace Adaptive.Launcher
                     using (FormLogin fLogin = new FormLogin(modo))
                     {
                         fLogin.Owner = this;
-                        if (modo == ModoConfiguracao.mcFRENTECAIXA)
+                        if (modo == ModoConfiguracao.FrenteDeCaixa)
                         {
                             fLogin.Dominio = config.Dominio;
                         }
@@ -142,7 +139,7 @@ namespace Adaptive.Launcher
                             {
                                 switch (modo)
                                 {
-                                    case ModoConfiguracao.mcRETAGUARDA:
+                                    case ModoConfiguracao.Retaguarda:
                                         {
                                             panelModoRetaguarda.Visible = true;
                                             panelModoRz.Visible = false;
@@ -171,7 +168,7 @@ namespace Adaptive.Launcher
                                             // the recent-users update and the final break.
                                             break;
                                         }
-                                    case ModoConfiguracao.mcRZBUSINESS:
+                                    case ModoConfiguracao.Rz:
                                         {
                                             panelModoRz.Visible = true;
                                             panelModoFrenteCaixa.Visible = false;
@@ -208,6 +205,7 @@ namespace Adaptive.Launcher
                                                 }
                                             }
                                             var DadosInstalacaoAdaptiveGO = (DadosInstalacaoAdaptiveGO)JsonConvert.DeserializeObject(dadosJson, typeof(DadosInstalacaoAdaptiveGO));
+                                            config.Dominio = dominio;
                                             panelModoFrenteCaixa.ConfiguraPainel(this, usuario, launcher, config, DadosInstalacaoAdaptiveGO);
                                             panelModoFrenteCaixa.Carregar();
                                             panel = panelModoFrenteCaixa;

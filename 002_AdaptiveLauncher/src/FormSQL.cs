@@ -29,7 +29,7 @@ namespace Adaptive.Launcher
             this.Font = DesignUtil.ObtemFonte();
 
             InitializeComponent();
-            this.Text += " 2.0.4 - " + DesignUtil.ModoS(ModoConfiguracao.MODOLOC);
+            this.Text += " 2.0.4 - " + DesignUtil.ModoS(ModoConfiguracao.FrenteDeCaixa);
             this.config = config;
             this.usuario = usuario;
             this.permiteConsultarTabela = permiteConsultarTabela;
@@ -138,6 +138,9 @@ namespace Adaptive.Launcher
 
 
                         bindingSource1.DataSource = ds.Tables[0].DefaultView;
+                        // Sob o Mono o grid só gera as colunas novas quando é religado.
+                        gridResult.DataSource = null;
+                        gridResult.DataSource = bindingSource1;
                         lblResult.Text = bindingSource1.Count + " registros retornados.";
                     }
 
@@ -177,7 +180,7 @@ namespace Adaptive.Launcher
             }
 
             string checksum_atual = string.Empty;
-            var queryChecksum = "SELECT valor_alfanumerico AS checksum_atual FROM sis_parametro WHERE id_parametro = 'md5_solralor_update'";
+            var queryChecksum = "SELECT valor_alfanumerico AS checksum_atual FROM sis_parametro WHERE id_parametro = 'md5_petros_update'";
             using (var cmdChecksum = new PgSqlCommand(queryChecksum, conn))
             {
                 cmdChecksum.CommandType = CommandType.Text;
@@ -205,7 +208,7 @@ namespace Adaptive.Launcher
                                       "FROM (SELECT checksum\n" +
                                       "FROM comando_sql\n" +
                                       "ORDER BY id_comando_sql) AS r)\n" +
-                                      "WHERE id_parametro = 'md5_solralor_update';";
+                                      "WHERE id_parametro = 'md5_petros_update';";
                     using (var cmdUpdate = new PgSqlCommand(updateChecksum, conn))
                     {
                         cmdUpdate.CommandType = CommandType.Text;
@@ -279,7 +282,7 @@ namespace Adaptive.Launcher
                     }
 
                     string checksum_atual = string.Empty;
-                    var queryChecksum = "SELECT valor_alfanumerico AS checksum_atual FROM sis_parametro WHERE id_parametro = 'md5_solralor_update'";
+                    var queryChecksum = "SELECT valor_alfanumerico AS checksum_atual FROM sis_parametro WHERE id_parametro = 'md5_petros_update'";
                     using (var cmdChecksum = new PgSqlCommand(queryChecksum, conn))
                     {
                         cmdChecksum.CommandType = CommandType.Text;

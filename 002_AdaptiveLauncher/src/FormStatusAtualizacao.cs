@@ -32,7 +32,7 @@ namespace Adaptive.Launcher
             Font = DesignUtil.ObtemFonte();
             InitializeComponent();
             retaguarda = false;
-            Text += " 2.0.4 - " + DesignUtil.ModoS(ModoConfiguracao.Nenhum);
+            Text += " 2.0.4 - " + DesignUtil.ModoS(ModoConfiguracao.FrenteDeCaixa);
             this.launcher = launcher;
             this.config = config;
             this.di = di;
@@ -113,7 +113,7 @@ namespace Adaptive.Launcher
             launcher.AssociaDelegate(new DelegateProgressoInstalacao(atualizaStatusDelegate));
             if (retaguarda)
             {
-                if(modo == ModoConfiguracao.Produtos)
+                if(modo == ModoConfiguracao.Retaguarda)
                     launcher.InstanciarRetaguarda(dr.dominio, dr.porta, dr.chave, false);
                 else
                 {

@@ -49,7 +49,19 @@ namespace Adaptive.Launcher
         {
             this.owner = owner;
             this.launcher = launcher;
-            this.dadosRetaguardas = dadosRetaguardas.Where(d => !d.alias_rz.Equals(string.Empty)).ToArray();
+            this.dadosRetaguardas = dadosRetaguardas.Where(d => Listar(d)).ToArray();
+        }
+
+        protected virtual bool Listar(DadosInstalacaoRetaguarda d)
+        {
+            return !d.alias_rz.Equals(string.Empty);
+        }
+
+        // A label starting with "business", in any case, selects Business. Every other label,
+        // including an empty one, selects RZ.
+        protected virtual ModoConfiguracao ObtemModo(DadosInstalacaoRetaguarda d)
+        {
+            return (d.label.ToLower().StartsWith("business") ? ModoConfiguracao.Retaguarda : ModoConfiguracao.Rz);
         }
 
         public override bool SalvarConfiguracoes()
@@ -91,9 +103,7 @@ namespace Adaptive.Launcher
 
             DadosInstalacaoRetaguarda d = this.dataGridView1.SelectedRows[0].DataBoundItem as DadosInstalacaoRetaguarda;
 
-            // A label starting with "business", in any case, selects Business. Every other label,
-            // including an empty one, selects RZ.
-            var modo = (d.label.ToLower().StartsWith("business") ? ModoConfiguracao.Business : ModoConfiguracao.RZ);
+            var modo = ObtemModo(d);
 
             using (FormStatusAtualizacao form = new FormStatusAtualizacao(this.launcher, true, d, modo))
             {

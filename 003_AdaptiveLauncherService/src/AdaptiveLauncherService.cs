@@ -175,7 +175,7 @@ namespace Adaptive.Launcher.Service
                             }
                         }
 
-                        if (assembly == null)
+                        if (assembly == null && estaRodando)
                         {
                             assembly = Assembly.Load("AdaptiveLauncher");
                             foreach (Type type in assembly.GetTypes())

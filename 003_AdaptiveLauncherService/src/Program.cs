@@ -118,15 +118,15 @@ namespace Adaptive.Launcher.Service
                         IAdaptiveLauncher configurarHelp = carregaDll();
                         try
                         {
-                            ModoConfiguracao modoConfiguracao = ModoConfiguracao.RetaguardaRemota;
+                            ModoConfiguracao modoConfiguracao = ModoConfiguracao.FrenteDeCaixa;
                             if (args.Length > 1)
                             {
                                 if (args[1].ToLower().Equals("retaguarda"))
                                 {
-                                    modoConfiguracao = ModoConfiguracao.RetaguardaLocal;
+                                    modoConfiguracao = ModoConfiguracao.Retaguarda;
                                 }
                                 else if (args[1].ToLower().Equals("rz")){
-                                    modoConfiguracao = ModoConfiguracao.ReportzorPoci;
+                                    modoConfiguracao = ModoConfiguracao.Rz;
                                 }
                             }
                             configurarHelp.Configura(modoConfiguracao);

@@ -23,11 +23,10 @@ namespace EvnoLia.PelvaLio.Util
         public static void GetINIFromCONFIG(string pasta)
         {
             IDictionary<String, IDictionary<String, String>> CONFIG = new Dictionary<String, IDictionary<String, String>>();
-            // This existence check uses the working directory, while ReadINI reads from the entry
-            // assembly's folder, so the two can refer to different files.
-            if (File.Exists("Adaptive.ini"))
+            // Reads and writes the folder's own Adaptive.ini.
+            if (File.Exists(Path.Combine(pasta, "Adaptive.ini")))
             {
-                CONFIG = ReadINI();
+                CONFIG = ReadINI(pasta);
             }
             foreach (string item in Directory.GetFiles(pasta))
             {
@@ -92,7 +91,7 @@ namespace EvnoLia.PelvaLio.Util
                         }
 
                         // Grava arquivo Adaptive.ini
-                        ForceWriteINI(CONFIG);
+                        ForceWriteINI(CONFIG, pasta);
                     }
                     // save the application config file
                     conf.Save(ConfigurationSaveMode.Modified);
@@ -209,8 +208,6 @@ namespace EvnoLia.PelvaLio.Util
             if (!File.Exists(caminho))
             {
                 IDictionary<String, IDictionary<String, String>> _CONFIG = new Dictionary<String, IDictionary<String, String>>();
-                // Migration can reach ReadINI again through the parameterless overload, which
-                // reads a different folder if the entry assembly lives elsewhere.
                 GetINIFromCONFIG(pastaArquivo);
                 if (!File.Exists(caminho))
                 {

@@ -29,6 +29,7 @@ namespace EvnoLia.PelvaLio.Util
 				return default(T);
 			}
 			
+			bin.Position = 0;
 			return (T)b.Deserialize(bin);
 		}
 	}

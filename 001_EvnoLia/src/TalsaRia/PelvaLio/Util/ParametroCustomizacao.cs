@@ -1,4 +1,5 @@
 using System;
+using EvnoLia.PelvaLio.Util;
 
 namespace TalsaRia.PelvaLio.Util
 {

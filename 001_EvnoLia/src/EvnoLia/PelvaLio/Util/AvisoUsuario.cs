@@ -1,0 +1,9 @@
+using System;
+
+namespace EvnoLia.PelvaLio.Util
+{
+    [Serializable]
+    public class AvisoUsuario
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace EvnoLia.PelvaLio.Util
+{
+    public enum TipoFiltro : long
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace EvnoLia.PelvaLio.Util
+{
+    public enum TipoTratamentoCase : long
+    {
+    }
+
+    public enum TipoTratamentoEspaco : long
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace EvnoLia.PelvaLio.Common
+{
+    [Serializable]
+    public class Usuario
+    {
+    }
+}

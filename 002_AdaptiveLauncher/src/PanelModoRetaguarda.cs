@@ -1,0 +1,21 @@
+using Adaptive.Launcher.Util;
+
+namespace Adaptive.Launcher
+{
+    /// <summary>
+    /// Lista todas as instâncias de retaguarda; a escolhida é instanciada no modo Retaguarda. A
+    /// pesquisa, a atualização e o atalho são os do PanelModoRzBusiness.
+    /// </summary>
+    public class PanelModoRetaguarda : PanelModoRzBusiness
+    {
+        protected override bool Listar(DadosInstalacaoRetaguarda d)
+        {
+            return true;
+        }
+
+        protected override ModoConfiguracao ObtemModo(DadosInstalacaoRetaguarda d)
+        {
+            return ModoConfiguracao.Retaguarda;
+        }
+    }
+}
