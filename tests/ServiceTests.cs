@@ -21,13 +21,15 @@ namespace AdaptiveLauncher.Tests
             var info = new ProcessStartInfo("mono", "\"" + Path.Combine(raiz, "bin", "AdaptiveLauncherService.exe") + "\" " + string.Join(" ", args))
             {
                 UseShellExecute = false,
-                RedirectStandardOutput = true
+                RedirectStandardOutput = true,
+                RedirectStandardError = true
             };
             using (var p = Process.Start(info))
             {
+                var erros = p.StandardError.ReadToEndAsync();
                 var saida = p.StandardOutput.ReadToEnd();
                 p.WaitForExit();
-                return saida.Trim();
+                return saida.Trim() + erros.Result;
             }
         }
 
@@ -68,9 +70,11 @@ namespace AdaptiveLauncher.Tests
         }
 
         [Fact]
-        public void InstanciarSemArgumentoMostraOUso()
+        public void InstanciarEBusinessMostramOUsoOuEntregamAInstanciaAoLauncher()
         {
-            Assert.Equal("Comando incorreto. use AdaptiveLauncherService.exe --instanciar dominio;porta;chave", servico("--instanciar"));
+            Assert.StartsWith("Comando incorreto. use AdaptiveLauncherService.exe --instanciar dominio;porta;chave", servico("--instanciar"));
+            Assert.StartsWith("Comando incorreto. use AdaptiveLauncherService.exe --business dominio", servico("--business"));
+            Assert.Contains("at Adaptive.Launcher.AdaptiveLauncher.InstanciarRetaguarda", servico("--instanciar", "\"loja01;8090;chave\""));
         }
 
         [Fact]
