@@ -48,11 +48,6 @@ namespace Adaptive.Launcher
         {
             get { return decimal.Parse(new string(label.Where(char.IsDigit).ToArray())); }
         }
-
-        public override string ToString()
-        {
-            return label;
-        }
     }
 
     public class ServidorTerminal
@@ -60,11 +55,6 @@ namespace Adaptive.Launcher
         public string guid_servidor_terminal { get; set; }
         public string descricao { get; set; }
         public string sincronizador_assicrono_habilitado { get; set; }
-
-        public override string ToString()
-        {
-            return descricao + " [" + guid_servidor_terminal + "]";
-        }
     }
 
     public class DadosInstalacaoRetaguarda
