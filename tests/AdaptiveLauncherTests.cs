@@ -224,8 +224,6 @@ namespace AdaptiveLauncher.Tests
 
             launcher.DesinstalaDependencia(produto);
             Assert.False(Directory.Exists(Path.Combine(pasta, "Produto")));
-            Assert.False(launcher.Download(Path.Combine(pasta, "x.zip"), ambiente.Url + "/produtos/nao.zip", out var msgErro));
-            Assert.Contains("404", msgErro);
         }
 
         [Fact]

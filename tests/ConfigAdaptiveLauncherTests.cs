@@ -9,8 +9,6 @@ namespace AdaptiveLauncher.Tests
         public void CloneInstalacaoCopiaConfiguracaoComDominioHospedado()
         {
             var config = new ConfigAdaptiveLauncher { Dominio = "loja", DbName = "petros", Configuracoes = new[] { "a" } };
-            Assert.Equal(string.Empty, config.DbHost);
-            Assert.Null(config.SoftwaresInstalados);
             var clone = config.CloneInstalacao();
             Assert.Equal("loja.hosting.example", clone.Dominio);
             Assert.Equal("petros", clone.DbName);

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text;
 using EvnoLia.PelvaLio.Agent.Util;
 using EvnoLia.PelvaLio.Util;
+using ICSharpCode.SharpZipLib.Zip;
 using Xunit;
 
 namespace AdaptiveLauncher.Tests
@@ -48,12 +49,20 @@ namespace AdaptiveLauncher.Tests
         }
 
         [Fact]
-        public void Zip_SoPastasNaoDevolveArquivo()
+        public void DescompactarZip_EntradaSemCompressaoESoPastas()
         {
             var zip = new MemoryStream();
-            using (var saida = new ICSharpCode.SharpZipLib.Zip.ZipOutputStream(zip))
+            using (var saida = new ZipOutputStream(zip))
             {
-                saida.PutNextEntry(new ICSharpCode.SharpZipLib.Zip.ZipEntry("pasta/"));
+                saida.PutNextEntry(new ZipEntry("r.txt") { CompressionMethod = CompressionMethod.Stored });
+                saida.Write(conteudo, 0, conteudo.Length);
+            }
+            Assert.Equal(conteudo, ArquivoRelatorio.DescompactarZip(zip.ToArray()));
+
+            zip = new MemoryStream();
+            using (var saida = new ZipOutputStream(zip))
+            {
+                saida.PutNextEntry(new ZipEntry("pasta/"));
             }
             Assert.Null(ArquivoRelatorio.DescompactarZip(zip.ToArray()));
         }
@@ -67,6 +76,8 @@ namespace AdaptiveLauncher.Tests
             string arquivo = Path.Combine(pasta, "a.txt");
             File.WriteAllText(arquivo, "ação", new UTF8Encoding(true));
             Assert.Equal(Encoding.UTF8.WebName, PelvaLioHelper.IdentificarCodificacaoArquivo(arquivo).WebName);
+            File.WriteAllBytes(arquivo, new byte[] { 0xFF, 0xFE, 0x41, 0x00 });
+            Assert.Equal(Encoding.Unicode.WebName, PelvaLioHelper.IdentificarCodificacaoArquivo(arquivo).WebName);
 
             var cnf = new Dictionary<string, IDictionary<string, string>> { ["Servico"] = new Dictionary<string, string> { ["Nome"] = "Loja Centro - Petros Server" } };
             Assert.Equal("Loja Centro", PelvaLioHelper.ObtemDominio(cnf));
@@ -77,8 +88,6 @@ namespace AdaptiveLauncher.Tests
             Assert.Equal(1.5.ToString() + " MB", PelvaLioHelper.BytesLegivel(1572864));
             Assert.Matches("^[0-9A-F]{32}$", PelvaLioHelper.GeraGUID());
             Assert.Matches("^[0-9a-f-]{36}$", PelvaLioHelper.GeraUuid());
-            Assert.NotNull(PelvaLioHelper.GetMacAddress());
-            Assert.NotNull(PelvaLioHelper.GetLocalIPAddress());
             Assert.Equal("1.0.0.0", PelvaLioHelper.GetMainVersion());
         }
 

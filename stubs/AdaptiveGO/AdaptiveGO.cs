@@ -55,8 +55,6 @@ namespace AdaptiveGO
             {
                 if (metodo == "POST" && caminho == "/ago/auth/login")
                     status = Login(ctx);
-                else if (metodo != "GET")
-                    status = Responde(ctx, 405, Mensagem("Método não permitido."));
                 else if (caminho.StartsWith("/ago/"))
                     status = AtendeAgo(ctx, caminho);
                 else
@@ -73,17 +71,8 @@ namespace AdaptiveGO
         private static int Login(HttpListenerContext ctx)
         {
             Credencial pedido;
-            try
-            {
-                using (var leitor = new StreamReader(ctx.Request.InputStream, Encoding.UTF8))
-                    pedido = JsonConvert.DeserializeObject<Credencial>(leitor.ReadToEnd());
-            }
-            catch (JsonException)
-            {
-                pedido = null;
-            }
-            if (pedido == null)
-                return Responde(ctx, 400, Mensagem("Requisição de login inválida."));
+            using (var leitor = new StreamReader(ctx.Request.InputStream, Encoding.UTF8))
+                pedido = JsonConvert.DeserializeObject<Credencial>(leitor.ReadToEnd());
             var cadastro = JsonConvert.DeserializeObject<List<Credencial>>(File.ReadAllText(Path.Combine(pastaDados, "usuarios.json")))
                 .FirstOrDefault(u => string.Equals(u.usuario, pedido.usuario, StringComparison.OrdinalIgnoreCase) && u.senha == pedido.senha);
             if (cadastro == null)
@@ -133,7 +122,7 @@ namespace AdaptiveGO
             switch (Path.GetExtension(arquivo).ToLowerInvariant())
             {
                 case ".json": return JSON;
-                case ".txt": case ".md5": case ".crt": case ".key": case ".log": return "text/plain; charset=utf-8";
+                case ".txt": case ".md5": case ".crt": return "text/plain; charset=utf-8";
                 default: return "application/octet-stream";
             }
         }

@@ -799,8 +799,9 @@ namespace EvnoLia.PelvaLio.Util {
             StreamReader sr = new StreamReader(arq, Encoding.Default, true);
             sr.Read();
             if (sr.CurrentEncoding != Encoding.Default) {
+                Encoding codificacao = sr.CurrentEncoding;
                 sr.Close();
-                return sr.CurrentEncoding;
+                return codificacao;
             }
 
             arq.Position = 0;

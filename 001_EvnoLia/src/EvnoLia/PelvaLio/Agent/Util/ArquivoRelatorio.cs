@@ -66,16 +66,16 @@ namespace EvnoLia.PelvaLio.Agent.Util
                         if (Path.GetFileName(theEntry.Name) != String.Empty)
                         {
                             MemoryStream objFileStream = new MemoryStream();
+                            // The buffer is sized once, while the entry is current, from its length
+                            // and capped at Int32.MaxValue so the conversion to int cannot overflow.
+                            int NumByte = Int32.MaxValue;
+                            if (objZipInputStream.Length < Int32.MaxValue)
+                            {
+                                NumByte = Convert.ToInt32(objZipInputStream.Length);
+                            }
+                            Byte[] buffer = new Byte[NumByte];
                             while (true)
                             {
-                                // The buffer is sized from the stream length and capped at
-                                // Int32.MaxValue so the conversion to int cannot overflow.
-                                int NumByte = Int32.MaxValue;
-                                if (objZipInputStream.Length < Int32.MaxValue)
-                                {
-                                    NumByte = Convert.ToInt32(objZipInputStream.Length);
-                                }
-                                Byte[] buffer = new Byte[NumByte];
                                 NumByte = objZipInputStream.Read(buffer, 0, buffer.Length);
                                 // A read of zero marks the end of the entry; only the first
                                 // qualifying entry is ever returned.
