@@ -75,6 +75,9 @@ namespace AdaptiveLauncher.Tests
             Assert.StartsWith("Comando incorreto. use AdaptiveLauncherService.exe --instanciar dominio;porta;chave", servico("--instanciar"));
             Assert.StartsWith("Comando incorreto. use AdaptiveLauncherService.exe --business dominio", servico("--business"));
             Assert.Contains("at Adaptive.Launcher.AdaptiveLauncher.InstanciarRetaguarda", servico("--instanciar", "\"loja01;8090;chave\""));
+            var business = servico("--business", "loja01");
+            Assert.Contains("at Adaptive.Launcher.FormStatusAtualizacao.work", business);
+            Assert.DoesNotContain("InstanciarRetaguarda", business);
         }
 
         [Fact]

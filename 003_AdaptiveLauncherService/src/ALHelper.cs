@@ -11,7 +11,7 @@ namespace Adaptive.Launcher.Service
 {
     public static class ALHelper
     {
-        public const string URL_BASE_OFICIAL = "http://updates.example";
+        public const string URL_BASE_OFICIAL = "https://updates.example";
         public const string nome_servico_windows = "Adaptive Launcher Service";
         public const string nome_servico_linux = "AdaptiveLauncherService";
         public static string NomeServico
@@ -58,7 +58,7 @@ namespace Adaptive.Launcher.Service
             string pathurlbase = Path.Combine(diretorioPadrao, "url_base.txt");
             if (File.Exists(pathurlbase))
             {
-                urlbase = File.ReadAllText(pathurlbase);
+                urlbase = File.ReadAllText(pathurlbase).Trim();
             }
             return urlbase;
         }

@@ -98,8 +98,8 @@ namespace Adaptive.Launcher.Service
                             IDictionary<string, object> parametrosInstanciar = new System.Collections.Generic.Dictionary<string,object>();
 
                             parametrosInstanciar.Add("dominio", parametroInstanciar[0]);
-                            parametrosInstanciar.Add("porta", Convert.ToInt32(parametroInstanciar[1]));
-                            parametrosInstanciar.Add("chave", parametroInstanciar[2]);
+                            parametrosInstanciar.Add("porta", 0);
+                            parametrosInstanciar.Add("chave", "RzBusiness");
                             adaptiveLauncher.Acao("Instanciar", parametrosInstanciar);
                         }
                         catch (Exception ex)
@@ -188,9 +188,10 @@ namespace Adaptive.Launcher.Service
                         return;
                     }
                 }
-                catch
+                catch (Exception ex)
                 {
-
+                    logger.Error(ex);
+                    return;
                 }
 
             }
