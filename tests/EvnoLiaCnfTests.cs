@@ -83,7 +83,7 @@ namespace AdaptiveLauncher.Tests
             var cnf = AdaptiveCNF.ReadINI(pasta);
 
             Assert.Equal("127.0.0.1", cnf["Banco"]["Servidor"]);
-            Assert.Equal("petros", cnf["Banco"]["Nome"]);
+            Assert.Equal("petros", cnf["Banco"]["Nome.Extra"]);
             Assert.Equal("3", cnf["Petros"]["Terminal"]);
             Assert.True(File.Exists(Path.Combine(pasta, "Adaptive.ini")));
         }

@@ -71,6 +71,7 @@ namespace AdaptiveLauncher.Tests
         public void E6_AjudantesDeTextoArquivoEMaquina()
         {
             Assert.Equal("select * from t;from t;", PelvaLioHelper.RemoveExpressoesBloqueadas("select * from t; delete from t;"));
+            Assert.Equal("weekend, legend;from t", PelvaLioHelper.RemoveExpressoesBloqueadas("weekend, legend; DROP from t"));
             Assert.Equal("Acao Sao Joao", PelvaLioHelper.RemoverAcentos("Ação São João"));
 
             string arquivo = Path.Combine(pasta, "a.txt");
@@ -146,6 +147,11 @@ namespace AdaptiveLauncher.Tests
             var programas = raiz.BuscaProgramasProfundamente();
             Assert.Equal(2, programas.Count);
             Assert.Equal("neta", programas["P1"].Denominacao);
+
+            var documento = new SisDocumento { Nome = "nota.pdf" };
+            Assert.Single(new HashSet<SisDocumento> { documento, new SisDocumento { Nome = "nota.pdf" } });
+            Assert.False(documento.Equals(null) || new SisDocumento().Equals(documento));
+            Assert.Single(new HashSet<ListaValorRelatorio> { new ListaValorRelatorio { IdListaValor = "L" }, new ListaValorRelatorio { IdListaValor = "L" } });
 
             Assert.Equal("IDAT", string.Concat(new[] { "I", "D", "U", "T" }.Select(a => new LogAuditoria { cAcao = a }.Acao)));
             Assert.Equal("Pesquisa", new ListaValor { TipoListaValor = TipoListaValor.PESQUISA }.TipoListaValorLabel);

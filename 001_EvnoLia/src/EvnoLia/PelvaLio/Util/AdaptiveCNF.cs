@@ -58,9 +58,8 @@ namespace EvnoLia.PelvaLio.Util
                             {
                                 string[] separa = cfgElement.Key.Split(new String[] { "." }, StringSplitOptions.None);
                                 secao = separa[0];
-                                // Only the text between the first and second dot becomes the key;
-                                // anything after a second dot is dropped.
-                                chave = separa[1];
+                                // Everything after the first dot becomes the key.
+                                chave = cfgElement.Key.Substring(secao.Length + 1);
                             }
                             else
                             {

@@ -133,21 +133,19 @@ namespace EvnoLia.PelvaLio.Util
         #region override
 
         /// <summary>
-        /// Compares by id; casting a non-menu argument throws an InvalidCastException, and a null
-        /// argument throws a NullReferenceException.
+        /// Compares by id; null or an object of another type is not equal.
         /// </summary>
         public override bool Equals(object obj)
         {
-            return ((ArvoreMenu)obj).IdArvoreMenu.Equals(this.IdArvoreMenu);
+            return obj is ArvoreMenu && String.Equals(((ArvoreMenu)obj).IdArvoreMenu, this.IdArvoreMenu);
         }
 
         /// <summary>
-        /// Uses the base hash while Equals compares ids, so equal nodes can hash differently in
-        /// sets.
+        /// The hash follows Equals: it is the hash of the id.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return (this.IdArvoreMenu ?? String.Empty).GetHashCode();
         }
 
         public override string ToString()

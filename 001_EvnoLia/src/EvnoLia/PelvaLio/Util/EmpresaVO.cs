@@ -92,9 +92,12 @@ namespace EvnoLia.PelvaLio.Util
 			{
 				string retorno = "Certificado Digital não instalado.";
 				
-				if(Certificado != null)
+				using (X509Certificate2 certificado = Certificado)
 				{
-					retorno = Certificado.GetNameInfo(X509NameType.SimpleName, false);
+					if(certificado != null)
+					{
+						retorno = certificado.GetNameInfo(X509NameType.SimpleName, false);
+					}
 				}
 				
 				return retorno;

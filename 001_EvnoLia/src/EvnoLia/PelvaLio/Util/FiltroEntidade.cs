@@ -95,20 +95,19 @@ namespace EvnoLia.PelvaLio.Util
         }
 
         /// <summary>
-        /// Compares by id; a non-filter argument throws an InvalidCastException.
+        /// Compares by id; null or an object of another type is not equal.
         /// </summary>
         public override bool Equals(object obj)
         {
-            return this.IdFiltroEntidade.Equals(((FiltroEntidade)obj).IdFiltroEntidade);
+            return obj is FiltroEntidade && String.Equals(this.IdFiltroEntidade, ((FiltroEntidade)obj).IdFiltroEntidade);
         }
 
         /// <summary>
-        /// Uses the base hash while Equals compares ids, so hash-based collections can miss equal
-        /// filters.
+        /// The hash follows Equals: it is the hash of the id.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return (this.IdFiltroEntidade ?? String.Empty).GetHashCode();
         }
     }
 

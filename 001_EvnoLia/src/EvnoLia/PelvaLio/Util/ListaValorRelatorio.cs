@@ -195,23 +195,20 @@ namespace EvnoLia.PelvaLio.Util
 
         #region Override
         /// <summary>
-        /// Equality compares only idListaValor. A null argument throws NullReferenceException and
-        /// an object of another type throws InvalidCastException.
+        /// Equality compares only idListaValor; null or an object of another type is not equal.
         /// </summary>
         public override bool Equals(object obj)
         {
-            return ((ListaValorRelatorio)obj).idListaValor ==
+            return obj is ListaValorRelatorio && ((ListaValorRelatorio)obj).idListaValor ==
                    this.idListaValor;
         }
 
         /// <summary>
-        /// The hash is the default identity hash and does not follow Equals, so two instances with
-        /// the same id can hash differently and will not match reliably as keys in a dictionary or
-        /// hash set.
+        /// The hash follows Equals: it is the hash of idListaValor.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return (this.idListaValor ?? String.Empty).GetHashCode();
         }
 		#endregion
     }

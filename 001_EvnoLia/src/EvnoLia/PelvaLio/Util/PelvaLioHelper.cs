@@ -11,6 +11,7 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace EvnoLia.PelvaLio.Util {
     public class PelvaLioHelper {
@@ -72,6 +73,7 @@ namespace EvnoLia.PelvaLio.Util {
             foreach (var ip in host.AddressList) {
                 if (ip.AddressFamily == AddressFamily.InterNetwork) {
                     ipaddress = ip.ToString();
+                    break;
                 }
             }
             return ipaddress;
@@ -139,7 +141,7 @@ namespace EvnoLia.PelvaLio.Util {
             }
 
             foreach (string expressao in expressoesBloqueadas) {
-                texto = texto.Replace(" " + expressao + " ", "").Replace(expressao + " ", "").Replace(expressao + ";", "").Replace(expressao + ",", "").Replace(expressao + ".", "").Replace(expressao + "\n", "").Replace(expressao + "\r", "");
+                texto = Regex.Replace(texto, "( " + expressao + " |\\b" + expressao + "[ ;,.\n\r])", "", RegexOptions.IgnoreCase);
             }
 
             return texto;

@@ -67,21 +67,19 @@ namespace EvnoLia.PelvaLio.Util
         public Byte[] ArquivoZipado { get; set; }
 
         /// <summary>
-        /// Compares by name; a non-document or null argument, or a null name on this instance,
-        /// throws a NullReferenceException.
+        /// Compares by name; null or an object of another type is not equal.
         /// </summary>
         public override bool Equals(object obj)
         {
-            return this.Nome.Equals((obj as SisDocumento).Nome);
+            return obj is SisDocumento && String.Equals(this.Nome, (obj as SisDocumento).Nome);
         }
 
         /// <summary>
-        /// Uses the base hash while Equals compares names, so two equal documents can land in
-        /// different hash buckets.
+        /// The hash follows Equals: it is the hash of the name.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return (this.Nome ?? String.Empty).GetHashCode();
         }
 
         public override string ToString()
