@@ -198,6 +198,9 @@ namespace AdaptiveLauncher.Tests
             Assert.Equal("2.19.10", dados.VersaoSelecionada.label);
             dados.DadosInstalacao.versoes[0].atualizacao_automatica = false;
             Assert.Null(dados.DadosInstalacao.VersaoAutomatica());
+
+            var ocioso = typeof(Adaptive.Launcher.AdaptiveLauncher).GetMethod("ObtemTempoOcioso", BindingFlags.NonPublic | BindingFlags.Instance);
+            Assert.Equal(60, (int)ocioso.Invoke(launcher, null));
         }
 
         [Fact]
@@ -244,11 +247,24 @@ namespace AdaptiveLauncher.Tests
                 Assert.Equal("nome", grade.Columns[1].DataPropertyName);
                 Assert.Equal("Etanol", grade.Rows[1].Cells[1].Value);
 
-                executa("UPDATE produto SET nome = 'Diesel' WHERE id = 2");
-                executa("SELECT nome FROM produto WHERE id = 2");
+                var registro = executa("UPDATE produto SET nome = 'Diesel' WHERE id = 2");
+                Assert.Equal(registro, executa("DELETE FROM produto WHERE id = 1"));
+                executa("SELECT nome FROM produto");
                 Assert.Equal("Diesel", grade.Rows[0].Cells[0].Value);
+                Assert.Equal(1, grade.Rows.Cast<DataGridViewRow>().Count(r => !r.IsNewRow));
 
                 Assert.Equal("Expressão não permitida para este usuário.", executa("SELECT * FROM comando_sql"));
+            }
+
+            AmbienteLauncher.Sql(banco, "CREATE TABLE comando_sql(id_comando_sql int)", "INSERT INTO comando_sql VALUES (1)");
+            using (var form = new FormSQL("teste", ambiente.Config(banco, "postgres", "postgres"), true))
+            {
+                form.Show();
+                controle<TextBox>(form, "txtQuery").Text = "END; DELETE FROM comando_sql";
+                controle<Button>(form, "btnExecutar").PerformClick();
+                controle<TextBox>(form, "txtQuery").Text = "SELECT * FROM comando_sql";
+                controle<Button>(form, "btnExecutar").PerformClick();
+                Assert.Equal(1, controle<DataGridView>(form, "gridResult").Rows.Cast<DataGridViewRow>().Count(r => !r.IsNewRow));
             }
         }
 
@@ -274,6 +290,16 @@ namespace AdaptiveLauncher.Tests
             File.AppendAllText(caminho, "host all all 10.0.0.0/8 TRUST\n");
             verifica.Invoke(launcher, args);
             Assert.True((bool)args[1]);
+
+            AmbienteLauncher.Sql(banco, "INSERT INTO comando_sql VALUES (1, now(), 'petros_update', 'pg_hba_method_trust; Data modificação do arquivo: 2026-01-01 00:00:00', 'X')");
+            var erros = new NLog.Targets.MemoryTarget();
+            NLog.LogManager.Configuration.AddRuleForOneLevel(NLog.LogLevel.Error, erros, typeof(Adaptive.Launcher.AdaptiveLauncher).FullName);
+            NLog.LogManager.ReconfigExistingLoggers();
+            var registra = typeof(Adaptive.Launcher.AdaptiveLauncher).GetMethod("registraMonitoramentoBanco", BindingFlags.NonPublic | BindingFlags.Instance);
+            registra.Invoke(launcher, new object[] { config, true, DateTime.Now });
+            Assert.Empty(erros.Logs);
+            registra.Invoke(launcher, new object[] { config, false, DateTime.Now });
+            Assert.Contains("FormatException", Assert.Single(erros.Logs));
         }
 
         [Fact]

@@ -497,6 +497,7 @@ namespace Adaptive.Launcher
                 }
             }
             obtemDicionarioMd5(pathArquivosMDLocal, out var arquivosMd5);
+            File.Delete(pathArquivosMDLocal);
             var arquivosExcluidos = dicionarioArquivosMd5Versao.Keys.Where(k => !arquivosMd5.ContainsKey(k)).Count();
             var arquivosNaoPertencentes = arquivosMd5.Keys.Where(k => !dicionarioArquivosMd5Versao.ContainsKey(k)).Count();
             return ((arquivosExcluidos == 0) && (arquivosNaoPertencentes == 0));
@@ -2119,7 +2120,7 @@ namespace Adaptive.Launcher
             {
                 return true;
             }
-            var ls = dadosAdaptiveGo.lista_servidor_terminal.Where(empresa => { return empresa.guid_servidor_terminal == identificadorServidor; });
+            var ls = (dadosAdaptiveGo.lista_servidor_terminal ?? new ServidorTerminal[0]).Where(empresa => { return empresa.guid_servidor_terminal == identificadorServidor; });
             if (ls.Count() == 0)
             {
                 return false;//Sem dados de configuração.
@@ -2188,6 +2189,12 @@ namespace Adaptive.Launcher
             int tempoOcioso = 0;
             try
             {
+                // User32 só existe no Windows; sem ela não há entrada de usuário a esperar.
+                if (!SOWindows)
+                {
+                    tempoOcioso = TEMPO_OCIOSO_ATUALIZACAO;
+                    return tempoOcioso;
+                }
                 LASTINPUTINFO lii = new LASTINPUTINFO();
                 lii.cbSize = (uint)Marshal.SizeOf(lii);
                 GetLastInputInfo(ref lii);
@@ -2247,10 +2254,11 @@ namespace Adaptive.Launcher
                 conn_str.Append(";Unicode=True;UnpreparedExecute=True;Persist Security Info=True;Schema=public;Pooling=false;Max Pool Size=100;Connection Timeout=0;Default Command Timeout=0;");
                 try
                 {
-                    PgSqlConnection con = new PgSqlConnection(conn_str.ToString());
-
-                    con.Open();
-                    bancoEmTrust = con.State == ConnectionState.Open;
+                    using (PgSqlConnection con = new PgSqlConnection(conn_str.ToString()))
+                    {
+                        con.Open();
+                        bancoEmTrust = con.State == ConnectionState.Open;
+                    }
                 }
                 catch (Exception)
                 {
@@ -2279,7 +2287,7 @@ namespace Adaptive.Launcher
                     con.Open();
                     var cmdUltimoRegistro = new PgSqlCommand()
                     {
-                        CommandText = "SELECT * FROM comando_sql WHERE usuario_comando_sql = 'petros_update' AND comando IN ('pg_hba_method_trust', 'pg_hba_method_no_trust') AND DATE(data_comando_sql) <> CURRENT_DATE ORDER BY id_comando_sql DESC LIMIT 1",
+                        CommandText = "SELECT * FROM comando_sql WHERE usuario_comando_sql = 'petros_update' AND split_part(comando, ';', 1) IN ('pg_hba_method_trust', 'pg_hba_method_no_trust') ORDER BY id_comando_sql DESC LIMIT 1",
                         CommandType = CommandType.Text,
                         Connection = con
                     };
@@ -2686,14 +2694,14 @@ namespace Adaptive.Launcher
                         String aliasRz = String.IsNullOrEmpty(rzDados.alias_rz) ? alias : rzDados.alias_rz;
                         var arquivoAliasRz = Path.Combine(Path.GetDirectoryName(destFile), "AliasRZ.ini");
                         File.WriteAllText(arquivoAliasRz, aliasRz.Replace("\r\n", "").Replace("\n", ""));
-                        Process.Start(new ProcessStartInfo(destFile, "-a -a") { UseShellExecute = false, WorkingDirectory = Path.GetDirectoryName(destFile) });
+                        var processoAtualizaBD = Process.Start(new ProcessStartInfo(destFile, "-a -a") { UseShellExecute = false, WorkingDirectory = Path.GetDirectoryName(destFile) });
                         do
                         {
                             System.Threading.Thread.Sleep(2000);
                             progressoInstalacao("Aguardando Atualização do Banco de Dados...");
                         }
-                        while (!File.Exists(arquivoResultadoAtuBD));
-                        if (File.ReadAllText(arquivoResultadoAtuBD).Trim() == "0")
+                        while (!File.Exists(arquivoResultadoAtuBD) && !processoAtualizaBD.HasExited);
+                        if (!File.Exists(arquivoResultadoAtuBD) || File.ReadAllText(arquivoResultadoAtuBD).Trim() == "0")
                         {
 							Task.Run(async () => await AdaptiveGOUtil.AdaptiveGoGet(urlBase, urlAtualizaTarefa + "E", AdaptiveGOToken)).Wait();
 							progressoInstalacao("Não foi possível realizar a Atualização do Banco de Dados.");

@@ -236,7 +236,7 @@ namespace Adaptive.Launcher
                         // Tratando chave users para coloca último usuario autenticado na 1a posição para conveniencia do usuário.
                         var keys = dados["AdaptiveLauncher"]["Users"].Split('|').ToList();
                         var keys2 = new List<string>();
-                        var f = fLogin.Usuario.ToLower();
+                        var f = keys.FirstOrDefault(u => u.ToLower().Split(';')[0] == fLogin.Usuario.ToLower()) ?? fLogin.Usuario.ToLower();
                         keys2.Add(f);
                         foreach (var key in keys.Where(u => u.ToLower().Split(';')[0] != fLogin.Usuario.ToLower()))
                         {

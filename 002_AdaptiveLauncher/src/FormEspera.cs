@@ -28,9 +28,10 @@ namespace Adaptive.Launcher
                 .ContinueWith(
                     t =>
                     {
-                        // Set before Close so the caller can read it once ShowDialog returns.
-                        retorno = t.Result;
-                        if (!t.Result.Ok) MessageBox.Show(this, t.Result.Retorno, "Erro", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        // Set before Close so the caller can read it once ShowDialog returns. A worker
+                        // that failed or returned nothing counts as an error.
+                        retorno = (!t.IsFaulted && t.Result != null) ? t.Result : new RetornoAGO { Ok = false, Retorno = t.IsFaulted ? t.Exception.GetBaseException().Message : string.Empty };
+                        if (!retorno.Ok) MessageBox.Show(this, retorno.Retorno, "Erro", MessageBoxButtons.OK, MessageBoxIcon.Error);
                         Close();
                     },
                     TaskScheduler.FromCurrentSynchronizationContext()

@@ -11,6 +11,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 
 namespace Adaptive.Launcher
@@ -62,7 +63,8 @@ namespace Adaptive.Launcher
                 }
 
             }
-            return query;
+            // END, ROLLBACK e ABORT também encerram a transação protetora quando iniciam um comando.
+            return Regex.Replace(query, @"(^|;)\s*(END|ROLLBACK|ABORT)\b", "$1", RegexOptions.IgnoreCase);
         }
 
 
@@ -122,6 +124,8 @@ namespace Adaptive.Launcher
                         var dataAdapter = new PgSqlDataAdapter(queryFinal, conn);
                         var ds = new DataSet();
                         dataAdapter.Fill(ds);
+                        if (ds.Tables.Count == 0)
+                            ds.Tables.Add();
 
                         IList<DataColumn> removeRows = new List<DataColumn>();
                         foreach (DataColumn column in ds.Tables[0].Columns)
@@ -172,7 +176,7 @@ namespace Adaptive.Launcher
             using (var cmd = new PgSqlCommand(query, conn))
             {
                 cmd.CommandType = CommandType.Text;
-                IDataReader reader = cmd.ExecuteReader();
+                using (IDataReader reader = cmd.ExecuteReader())
                 if (reader.Read())
                 {
                     checksum_calculado = (string)reader["checksum_calculado"];
@@ -184,7 +188,7 @@ namespace Adaptive.Launcher
             using (var cmdChecksum = new PgSqlCommand(queryChecksum, conn))
             {
                 cmdChecksum.CommandType = CommandType.Text;
-                IDataReader reader = cmdChecksum.ExecuteReader();
+                using (IDataReader reader = cmdChecksum.ExecuteReader())
                 if (reader.Read())
                 {
                     checksum_atual = (string)reader["checksum_atual"];
@@ -247,7 +251,7 @@ namespace Adaptive.Launcher
         {
             if (e.KeyCode == Keys.F3)
                 RestauraBaseDados();
-            if (e.KeyCode == Keys.F5)
+            if (e.KeyCode == Keys.F5 && e.Modifiers != (Keys.Control | Keys.Shift))
                 doExecutarConsulta();
             if (e.Modifiers == (Keys.Control | Keys.Shift) && e.KeyCode == Keys.F5)
                 doAuditoria();
@@ -274,7 +278,7 @@ namespace Adaptive.Launcher
                     using (var cmd = new PgSqlCommand(query, conn))
                     {
                         cmd.CommandType = CommandType.Text;
-                        IDataReader reader = cmd.ExecuteReader();
+                        using (IDataReader reader = cmd.ExecuteReader())
                         if (reader.Read())
                         {
                             checksum_calculado = (string)reader["checksum_calculado"];
@@ -286,7 +290,7 @@ namespace Adaptive.Launcher
                     using (var cmdChecksum = new PgSqlCommand(queryChecksum, conn))
                     {
                         cmdChecksum.CommandType = CommandType.Text;
-                        IDataReader reader = cmdChecksum.ExecuteReader();
+                        using (IDataReader reader = cmdChecksum.ExecuteReader())
                         if (reader.Read())
                         {
                             checksum_atual = (string)reader["checksum_atual"];
@@ -309,7 +313,7 @@ namespace Adaptive.Launcher
                     using (var cmd = new PgSqlCommand(queryComandos, conn))
                     {
                         cmd.CommandType = CommandType.Text;
-                        IDataReader reader = cmd.ExecuteReader();
+                        using (IDataReader reader = cmd.ExecuteReader())
                         while (reader.Read())
                         {
                             inconsistencias.Add("O comando ["+ ((int)reader["id_comando_sql"]).ToString() + "; "+ ((DateTime)reader["data_comando_sql"]).ToString("yyyy-MM-dd HH:mm:ss") + "; "+ (string)reader["usuario_comando_sql"] + "; "+ (string)reader["comando"] + "] foi adulterado.");
@@ -409,6 +413,9 @@ namespace Adaptive.Launcher
                 logger.Debug("LOG DO RESTORE: " + output.ToString());
 
                 Environment.SetEnvironmentVariable("PGPASSWORD", "");
+
+                if (process.ExitCode != 0)
+                    throw new Exception("pg_restore terminou com o código " + process.ExitCode + ". " + output.ToString().Trim());
 
                 MessageBox.Show(this, "Restore realizado com sucesso!", "Informação", MessageBoxButtons.OK, MessageBoxIcon.Information);
 

@@ -117,7 +117,9 @@ namespace Adaptive.Launcher
                     launcher.InstanciarRetaguarda(dr.dominio, dr.porta, dr.chave, false);
                 else
                 {
-                    // The alias is read from AliasRZ.ini only when none was supplied.
+                    bool configurado = true;
+                    // The alias is read from AliasRZ.ini only when none was supplied; without that
+                    // file the instance is not set up and the message is shown instead.
                     if (String.IsNullOrEmpty(dr.alias_rz))
                     {
                         //ProgramData\RzBusiness\[dominio]\AliasRZ.ini
@@ -125,12 +127,17 @@ namespace Adaptive.Launcher
                         string s2 = Path.Combine(Path.Combine(s1, "ProgramData"), "RzBusiness", dr.dominio);
                         string f = Path.Combine(s2, "AliasRZ.ini");
 
-                        if (!File.Exists(f))
+                        configurado = File.Exists(f);
+                        if (!configurado)
+                        {
                             logger.Error("Não é possível instanciar o RzBusiness pois ainda não foi configurado corretamente.");
-
-                        dr.alias_rz = File.ReadAllText(f);
+                            atualizaStatusDelegate("Não é possível instanciar o RzBusiness pois ainda não foi configurado corretamente.");
+                        }
+                        else
+                            dr.alias_rz = File.ReadAllText(f);
                     }
-                    launcher.InstanciarBusiness(dr.dominio, dr.alias_rz, false);
+                    if (configurado)
+                        launcher.InstanciarBusiness(dr.dominio, dr.alias_rz, false);
                 }
                 
                 // Outside setup mode the whole application ends; in setup mode the dialog closes

@@ -156,8 +156,8 @@ namespace Adaptive.Launcher
             }
             catch (Exception ex)
             {
-                // Failures are only logged; the user gets no message.
                 logger.Error("Erro ao tentar criar atalho. " + ex);
+                MessageBox.Show(this, "Erro ao tentar criar atalho. " + ex.Message, "Adaptive Launcher", MessageBoxButtons.OK);
             }
         }
 
@@ -169,8 +169,8 @@ namespace Adaptive.Launcher
 
         private void dataGridView1_KeyDown(object sender, KeyEventArgs e)
         {
-            // Every key press in the grid starts the update, not only Enter.
-            this.ExecutaAtualizacao();
+            if (e.KeyCode == Keys.Enter)
+                this.ExecutaAtualizacao();
         }
 
         private void dataGridView1_DoubleClick(object sender, EventArgs e)

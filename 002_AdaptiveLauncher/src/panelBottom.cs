@@ -75,10 +75,18 @@ namespace Adaptive.Launcher {
             ProcessStartInfo infoProcess = new ProcessStartInfo();
             // The "runas" verb starts the installer elevated behind a UAC prompt. The verb needs
             // UseShellExecute, which defaults to true on .NET Framework. If the prompt is
-            // declined, Process.Start throws Win32Exception. The started process is not awaited.
+            // declined or the installer can't start, the error is shown. The started process is
+            // not awaited.
             infoProcess.Verb = "runas";
             infoProcess.FileName = dirFile;
-            System.Diagnostics.Process p = System.Diagnostics.Process.Start(infoProcess);
+            try
+            {
+                System.Diagnostics.Process.Start(infoProcess)?.Dispose();
+            }
+            catch (System.ComponentModel.Win32Exception ex)
+            {
+                MessageBox.Show(this, "Não foi possível iniciar a instalação: " + ex.Message, "Erro", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
         }
 
         protected override void Dispose(bool disposing) {
