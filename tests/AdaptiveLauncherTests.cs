@@ -125,6 +125,13 @@ namespace AdaptiveLauncher.Tests
             return (nome == null ? pai.Controls.OfType<T>() : pai.Controls.Find(nome, true).OfType<T>()).First();
         }
 
+        private static string executa(FormSQL form, string sql)
+        {
+            controle<TextBox>(form, "txtQuery").Text = sql;
+            controle<Button>(form, "btnExecutar").PerformClick();
+            return controle<Label>(form, "lblResult").Text;
+        }
+
         [Fact]
         public void S6_LoginConfiguraBancoEInstalaVersao()
         {
@@ -236,34 +243,26 @@ namespace AdaptiveLauncher.Tests
             using (var form = new FormSQL("teste", ambiente.Config(banco, "postgres", "postgres"), false))
             {
                 form.Show();
-                Func<string, string> executa = sql =>
-                {
-                    controle<TextBox>(form, "txtQuery").Text = sql;
-                    controle<Button>(form, "btnExecutar").PerformClick();
-                    return controle<Label>(form, "lblResult").Text;
-                };
-                executa("SELECT id, nome FROM produto ORDER BY id");
+                executa(form, "SELECT id, nome FROM produto ORDER BY id");
                 var grade = controle<DataGridView>(form, "gridResult");
                 Assert.Equal("nome", grade.Columns[1].DataPropertyName);
                 Assert.Equal("Etanol", grade.Rows[1].Cells[1].Value);
 
-                var registro = executa("UPDATE produto SET nome = 'Diesel' WHERE id = 2");
-                Assert.Equal(registro, executa("DELETE FROM produto WHERE id = 1"));
-                executa("SELECT nome FROM produto");
+                var registro = executa(form, "UPDATE produto SET nome = 'Diesel' WHERE id = 2");
+                Assert.Equal(registro, executa(form, "DELETE FROM produto WHERE id = 1"));
+                executa(form, "SELECT nome FROM produto");
                 Assert.Equal("Diesel", grade.Rows[0].Cells[0].Value);
                 Assert.Equal(1, grade.Rows.Cast<DataGridViewRow>().Count(r => !r.IsNewRow));
 
-                Assert.Equal("Expressão não permitida para este usuário.", executa("SELECT * FROM comando_sql"));
+                Assert.Equal("Expressão não permitida para este usuário.", executa(form, "SELECT * FROM comando_sql"));
             }
 
             AmbienteLauncher.Sql(banco, "CREATE TABLE comando_sql(id_comando_sql int)", "INSERT INTO comando_sql VALUES (1)");
             using (var form = new FormSQL("teste", ambiente.Config(banco, "postgres", "postgres"), true))
             {
                 form.Show();
-                controle<TextBox>(form, "txtQuery").Text = "END; DELETE FROM comando_sql";
-                controle<Button>(form, "btnExecutar").PerformClick();
-                controle<TextBox>(form, "txtQuery").Text = "SELECT * FROM comando_sql";
-                controle<Button>(form, "btnExecutar").PerformClick();
+                executa(form, "END; DELETE FROM comando_sql");
+                executa(form, "SELECT * FROM comando_sql");
                 Assert.Equal(1, controle<DataGridView>(form, "gridResult").Rows.Cast<DataGridViewRow>().Count(r => !r.IsNewRow));
             }
         }

@@ -30,7 +30,7 @@ namespace Adaptive.Launcher
                     {
                         // Set before Close so the caller can read it once ShowDialog returns. A worker
                         // that failed or returned nothing counts as an error.
-                        retorno = (!t.IsFaulted && t.Result != null) ? t.Result : new RetornoAGO { Ok = false, Retorno = t.IsFaulted ? t.Exception.GetBaseException().Message : string.Empty };
+                        retorno = t.IsFaulted ? new RetornoAGO { Retorno = t.Exception.GetBaseException().Message } : t.Result ?? new RetornoAGO();
                         if (!retorno.Ok) MessageBox.Show(this, retorno.Retorno, "Erro", MessageBoxButtons.OK, MessageBoxIcon.Error);
                         Close();
                     },
