@@ -48,11 +48,11 @@ namespace EvnoLia.PelvaLio.Util
                     if (conf.AppSettings.Settings.Count > 0)
                     {
                         // Copia atributos para dicionário
-                        String seccaoPadrao = "Petros";
+                        String secaoPadrao = "Petros";
                         IList<String> chavesApagar = new List<String>();
                         foreach (KeyValueConfigurationElement cfgElement in conf.AppSettings.Settings)
                         {
-                            String secao = seccaoPadrao;
+                            String secao = secaoPadrao;
                             String chave = null;
                             if (cfgElement.Key.Contains("."))
                             {
@@ -124,9 +124,8 @@ namespace EvnoLia.PelvaLio.Util
                         texto.AppendLine("[" + secao + "]");
                         foreach (String chave in CONFIG[secao].Keys)
                         {
-                            // Writes "key = value" with spaces around the equals sign; reading
-                            // back trims nothing, so the spaces stay in both the key and the
-                            // value.
+                            // Writes "key = value" with spaces around the equals sign; ReadINI
+                            // trims them again.
                             texto.AppendLine(chave + " = " + CONFIG[secao][chave]);
                         }
                         texto.AppendLine();
@@ -206,11 +205,10 @@ namespace EvnoLia.PelvaLio.Util
 
             if (!File.Exists(caminho))
             {
-                IDictionary<String, IDictionary<String, String>> _CONFIG = new Dictionary<String, IDictionary<String, String>>();
                 GetINIFromCONFIG(pastaArquivo);
                 if (!File.Exists(caminho))
                 {
-                    return _CONFIG;
+                    return new Dictionary<String, IDictionary<String, String>>();
                 }
             }
             return ReadINI(File.ReadAllLines(caminho));
@@ -224,41 +222,39 @@ namespace EvnoLia.PelvaLio.Util
         {
             try
             {
-                IDictionary<String, IDictionary<String, String>> _CONFIG = new Dictionary<String, IDictionary<String, String>>();
-                String _seccao = String.Empty;
-                _CONFIG.Add(_seccao, new Dictionary<String, String>());
+                IDictionary<String, IDictionary<String, String>> config = new Dictionary<String, IDictionary<String, String>>();
+                String secao = String.Empty;
+                config.Add(secao, new Dictionary<String, String>());
                 foreach (String eachLine in allLines)
                 {
-                    long n = -1;
                     long seccaoPos = eachLine.IndexOf("[");
-                    n = seccaoPos;
                     // A header only needs a "[" before some "]"; the section name is the whole
                     // line with the brackets removed, so "[A] x" becomes "A x".
-                    if ((seccaoPos >= 0) && (n < eachLine.IndexOf("]")))
+                    if ((seccaoPos >= 0) && (seccaoPos < eachLine.IndexOf("]")))
                     {
-                        _seccao = eachLine.Replace("[", "").Replace("]", "");
+                        secao = eachLine.Replace("[", "").Replace("]", "");
                         // A repeated header does not clear its section, so its keys merge into the
                         // existing one.
-                        if (!_seccao.Equals(String.Empty) && !_CONFIG.ContainsKey(_seccao))
+                        if (!secao.Equals(String.Empty) && !config.ContainsKey(secao))
                         {
-                            _CONFIG.Add(_seccao, new Dictionary<String, String>());
+                            config.Add(secao, new Dictionary<String, String>());
                         }
                     }
                     else if (eachLine.Contains("="))
                     {
-                        String[] keyPair = new String[2];
-                        keyPair[0] = eachLine.Substring(0, eachLine.IndexOf("="));
+                        String[] chaveValor = new String[2];
+                        chaveValor[0] = eachLine.Substring(0, eachLine.IndexOf("="));
                         // Splits on the first equals sign, so "a=b=c" gives key "a" and value
                         // "b=c".
-                        keyPair[1] = eachLine.Substring(eachLine.IndexOf("=") + 1);
+                        chaveValor[1] = eachLine.Substring(eachLine.IndexOf("=") + 1);
 
                         // TrimStart and TrimEnd with an empty array trim white space. A duplicate
                         // key in the same section throws, and the error is rethrown wrapped in a
                         // plain Exception.
-                        _CONFIG[_seccao].Add(keyPair[0].TrimStart(new char[] { }).TrimEnd(new char[] { }), keyPair[1].TrimStart(new char[] { }).TrimEnd(new char[] { }));
+                        config[secao].Add(chaveValor[0].TrimStart(new char[] { }).TrimEnd(new char[] { }), chaveValor[1].TrimStart(new char[] { }).TrimEnd(new char[] { }));
                     }
                 }
-                return _CONFIG;
+                return config;
             }
             catch (Exception ex)
             {

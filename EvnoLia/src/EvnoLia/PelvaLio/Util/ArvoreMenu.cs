@@ -50,12 +50,12 @@ namespace EvnoLia.PelvaLio.Util
         {
             get
             {
-                IList<ArvoreMenu> _arvoresFilhas = new List<ArvoreMenu>();
-                foreach (ArvoreMenu _arvoreFilha in dicionarioArvoresFilhas.Values)
+                IList<ArvoreMenu> arvoresFilhas = new List<ArvoreMenu>();
+                foreach (ArvoreMenu arvoreFilha in dicionarioArvoresFilhas.Values)
                 {
-                    _arvoresFilhas.Add(_arvoreFilha);
+                    arvoresFilhas.Add(arvoreFilha);
                 }
-                return _arvoresFilhas;
+                return arvoresFilhas;
             }
         }
 
@@ -70,12 +70,12 @@ namespace EvnoLia.PelvaLio.Util
         {
             get
             {
-                IList<Programa> _programas= new List<Programa>();
-                foreach (Programa _programa in dicionarioProgramas.Values)
+                IList<Programa> programas = new List<Programa>();
+                foreach (Programa programa in dicionarioProgramas.Values)
                 {
-                    _programas.Add(_programa);
+                    programas.Add(programa);
                 }
-                return _programas;
+                return programas;
             }
         }
 

@@ -7,10 +7,10 @@ namespace EvnoLia.PelvaLio.Util
 	{
 		public static Binary SerializaObjeto(object objeto)
 		{
-            BinaryFormatter b = new BinaryFormatter();
+            BinaryFormatter formatador = new BinaryFormatter();
             Binary retorno = new Binary();
 
-			b.Serialize(retorno, objeto);
+			formatador.Serialize(retorno, objeto);
 			
 			return retorno;
 		}
@@ -22,7 +22,7 @@ namespace EvnoLia.PelvaLio.Util
 		
 		public static T DeserializaObjeto<T>(Binary bin)
 		{
-			BinaryFormatter b = new BinaryFormatter();
+			BinaryFormatter formatador = new BinaryFormatter();
 			
 			if(bin == null)
 			{
@@ -30,7 +30,7 @@ namespace EvnoLia.PelvaLio.Util
 			}
 			
 			bin.Position = 0;
-			return (T)b.Deserialize(bin);
+			return (T)formatador.Deserialize(bin);
 		}
 	}
 }

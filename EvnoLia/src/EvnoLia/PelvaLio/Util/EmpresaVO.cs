@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography.X509Certificates;
-using EvnoLia.PelvaLio.Common;
 
 namespace EvnoLia.PelvaLio.Util
 {

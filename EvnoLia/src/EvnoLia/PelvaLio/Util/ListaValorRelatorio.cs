@@ -7,9 +7,6 @@ namespace EvnoLia.PelvaLio.Util
 	/// Serializable value-list definition attached to report parameters in a package.
 	/// </summary>
 	[Serializable]
-    /// <summary>
-    /// Classe usada no processo de Pacotes.
-    /// </summary>
     public class ListaValorRelatorio
     {
 		#region Atributos

@@ -1,5 +1,4 @@
 using System;
-using EvnoLia.PelvaLio.Common;
 
 namespace EvnoLia.PelvaLio.Util
 {

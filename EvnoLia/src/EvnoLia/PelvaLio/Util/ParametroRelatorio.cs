@@ -6,9 +6,6 @@ namespace EvnoLia.PelvaLio.Util
 	/// Serializable description of one report parameter, used when building packages.
 	/// </summary>
 	[Serializable]
-    /// <summary>
-    /// Classe usada no processo de Criação de pacotes.
-    /// </summary>
     public class ParametroRelatorio
     {
 		#region Atributos

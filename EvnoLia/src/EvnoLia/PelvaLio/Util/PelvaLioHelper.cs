@@ -230,35 +230,32 @@ namespace EvnoLia.PelvaLio.Util {
         }
 
         public static byte[] DescompactarArquivo(byte[] data) {
-            MemoryStream msInt = new MemoryStream();
-            MemoryStream msOut = new MemoryStream();
-            GZipStream zip = new GZipStream(msInt, CompressionMode.Decompress, true);
+            MemoryStream msEntrada = new MemoryStream();
+            MemoryStream msSaida = new MemoryStream();
+            GZipStream zip = new GZipStream(msEntrada, CompressionMode.Decompress, true);
             try {
-                msInt.Write(data, 0, data.Length);
+                msEntrada.Write(data, 0, data.Length);
 
-                msInt.Position = 0;
+                msEntrada.Position = 0;
                 byte[] buffer = new byte[data.Length];
-                int totalLido = -1;
-                totalLido = zip.Read(buffer, 0, buffer.Length);
+                int totalLido = zip.Read(buffer, 0, buffer.Length);
                 while (totalLido > 0) {
-                    msOut.Write(buffer, 0, totalLido);
+                    msSaida.Write(buffer, 0, totalLido);
                     totalLido = zip.Read(buffer, 0, buffer.Length);
                 }
 
                 zip.Close();
 
-                byte[] vetTextoC = msOut.ToArray();
-
-                return vetTextoC;
+                return msSaida.ToArray();
             }
             catch (Exception ex) {
                 throw ex;
             }
             finally {
-                msInt.Close();
-                msInt.Dispose();
-                msOut.Close();
-                msOut.Dispose();
+                msEntrada.Close();
+                msEntrada.Dispose();
+                msSaida.Close();
+                msSaida.Dispose();
                 zip.Dispose();
             }
         }
@@ -387,16 +384,16 @@ namespace EvnoLia.PelvaLio.Util {
             try {
                 string ntpServer = "br.pool.ntp.org";
 
-                var CNF = EvnoLia.PelvaLio.Util.AdaptiveCNF.ReadINI();
+                var CNF = AdaptiveCNF.ReadINI();
 
                 if (CNF.ContainsKey("NTP") && CNF["NTP"].ContainsKey("Servidor") && !CNF["NTP"]["Servidor"].Trim().Equals(string.Empty)) {
                     //retira espaços em branco iniciais e finais
-                    ntpServer = CNF["NTP"]["Servidor"].TrimStart().Trim();
+                    ntpServer = CNF["NTP"]["Servidor"].Trim();
                 }
 
                 logger.Debug("Servidor:" + ntpServer);
 
-                EvnoLia.PelvaLio.Util.NTPClient client = new EvnoLia.PelvaLio.Util.NTPClient(ntpServer);
+                NTPClient client = new NTPClient(ntpServer);
                 client.Connect();
                 dataHoraOficial = client.ReceiveTimestamp;
 
@@ -436,7 +433,6 @@ namespace EvnoLia.PelvaLio.Util {
                 System.IO.File.WriteAllBytes(pathArquivo, arquivo);
 
                 //liberando o byte array e realiza coleta de objetos para liberar o consumo de memória            
-                long size = arquivo.Length;
                 arquivo = null;
                 GC.Collect();
 
@@ -473,8 +469,7 @@ namespace EvnoLia.PelvaLio.Util {
                     zipOutStream.Close();
 
                     //converté para memória                
-                    var zipAsByteArray = System.IO.File.ReadAllBytes(pathZip);
-                    return zipAsByteArray;
+                    return System.IO.File.ReadAllBytes(pathZip);
                 }
             } finally {
                 //limpa os arquivos temporários do zip
@@ -534,7 +529,6 @@ namespace EvnoLia.PelvaLio.Util {
 
             try {
 
-                //writeing
                 using (FileStream zipStream = new FileStream(pathZip, FileMode.Create)) {
                     var zipOutStream = new ICSharpCode.SharpZipLib.Zip.ZipOutputStream(zipStream);
 
@@ -568,8 +562,7 @@ namespace EvnoLia.PelvaLio.Util {
                     zipOutStream.Close();
 
                     //converté para memória                
-                    var zipAsByteArray = System.IO.File.ReadAllBytes(pathZip);
-                    return zipAsByteArray;
+                    return System.IO.File.ReadAllBytes(pathZip);
                 }
             } finally {
                 System.IO.File.Delete(pathZip);
@@ -850,7 +843,7 @@ namespace EvnoLia.PelvaLio.Util {
                 var bytesToEncrypt = System.Text.Encoding.UTF8.GetBytes(clearText);
 
                 using (var txtreader = new System.IO.StringReader(publicKey)) {
-                    var keyParameter = (Org.BouncyCastle.Crypto.Parameters.RsaKeyParameters)Org.BouncyCastle.Security.PublicKeyFactory.CreateKey(Convert.FromBase64String(Convert.ToBase64String(Org.BouncyCastle.X509.SubjectPublicKeyInfoFactory.CreateSubjectPublicKeyInfo((Org.BouncyCastle.Crypto.AsymmetricKeyParameter)new Org.BouncyCastle.OpenSsl.PemReader(txtreader).ReadObject()).GetDerEncoded())));
+                    var keyParameter = (Org.BouncyCastle.Crypto.Parameters.RsaKeyParameters)Org.BouncyCastle.Security.PublicKeyFactory.CreateKey(Org.BouncyCastle.X509.SubjectPublicKeyInfoFactory.CreateSubjectPublicKeyInfo((Org.BouncyCastle.Crypto.AsymmetricKeyParameter)new Org.BouncyCastle.OpenSsl.PemReader(txtreader).ReadObject()).GetDerEncoded());
 
                     var encryptEngine = new Org.BouncyCastle.Crypto.Encodings.OaepEncoding(new Org.BouncyCastle.Crypto.Engines.RsaEngine(), new Org.BouncyCastle.Crypto.Digests.Sha256Digest());
 
@@ -901,10 +894,9 @@ namespace EvnoLia.PelvaLio.Util {
             try {
                 var vetorBytesSign = Convert.FromBase64String(sign);
                 var vetorBytesOrig = System.Text.Encoding.UTF8.GetBytes(orig);
-                var sha265 = System.Security.Cryptography.SHA256.Create();
                 
                 using (var txtreader = new System.IO.StringReader(publicKey)) {
-                    var keyParameter = (Org.BouncyCastle.Crypto.Parameters.RsaKeyParameters)Org.BouncyCastle.Security.PublicKeyFactory.CreateKey(Convert.FromBase64String(Convert.ToBase64String(Org.BouncyCastle.X509.SubjectPublicKeyInfoFactory.CreateSubjectPublicKeyInfo((Org.BouncyCastle.Crypto.AsymmetricKeyParameter)new Org.BouncyCastle.OpenSsl.PemReader(txtreader).ReadObject()).GetDerEncoded())));
+                    var keyParameter = (Org.BouncyCastle.Crypto.Parameters.RsaKeyParameters)Org.BouncyCastle.Security.PublicKeyFactory.CreateKey(Org.BouncyCastle.X509.SubjectPublicKeyInfoFactory.CreateSubjectPublicKeyInfo((Org.BouncyCastle.Crypto.AsymmetricKeyParameter)new Org.BouncyCastle.OpenSsl.PemReader(txtreader).ReadObject()).GetDerEncoded());
 
                     try {
                         var signEngine = new Org.BouncyCastle.Crypto.Signers.PssSigner(new Org.BouncyCastle.Crypto.Engines.RsaEngine(), new Org.BouncyCastle.Crypto.Digests.Sha256Digest());
@@ -938,17 +930,17 @@ namespace EvnoLia.PelvaLio.Util {
             return result;
         }
 
-        // Returns file size with optional decimal places.
+        // Tamanho em bytes com uma casa decimal e a unidade (B a EB).
         public static string BytesLegivel(long bytes) {
-            string[] Suffix = { "B", "KB", "MB", "GB", "TB", "PB", "EB" };
+            string[] sufixos = { "B", "KB", "MB", "GB", "TB", "PB", "EB" };
 
             if (bytes == 0)
-                return "0 " + Suffix[0];
+                return "0 " + sufixos[0];
 
-            int i = Convert.ToInt32(Math.Floor(Math.Log(bytes, 1024)));
-            double result = Math.Round(bytes / Math.Pow(1024, i), 1);
+            int indiceSufixo = Convert.ToInt32(Math.Floor(Math.Log(bytes, 1024)));
+            double result = Math.Round(bytes / Math.Pow(1024, indiceSufixo), 1);
 
-            return (Math.Sign(bytes) * result).ToString() + " " + Suffix[i];
+            return (Math.Sign(bytes) * result).ToString() + " " + sufixos[indiceSufixo];
         }
     }
 }

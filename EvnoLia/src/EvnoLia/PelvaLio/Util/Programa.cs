@@ -508,9 +508,9 @@ namespace EvnoLia.PelvaLio.Util
             // The comparison is ordinal and case-sensitive, so "pedidos" against "Pedidos" still
             // shows both names.
             if (favorito && !denominacaoFavorito.Equals(string.Empty) && !denominacaoFavorito.Equals(denominacao)){
-                return                  DenominacaoFavorito + " (" + Denominacao + ")";
+                return DenominacaoFavorito + " (" + Denominacao + ")";
             }else{
-                return                  Denominacao;
+                return Denominacao;
             }
         }
     }

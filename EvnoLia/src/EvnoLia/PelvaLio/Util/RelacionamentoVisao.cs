@@ -7,9 +7,6 @@ namespace EvnoLia.PelvaLio.Util
 	/// primary key and a foreign key.
 	/// </summary>
 	[Serializable]
-    /// <summary>
-    /// Classe usada no processo de Criação de Pacotes.
-    /// </summary>
     public class RelacionamentoVisao
     {
 		#region Atributos

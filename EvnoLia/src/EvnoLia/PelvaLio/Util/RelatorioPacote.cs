@@ -6,9 +6,6 @@ namespace EvnoLia.PelvaLio.Util
     /// Serializable report entry used when creating, importing and exporting packages.
     /// </summary>
     [Serializable]
-    /// <summary>
-    /// Classe usada no processo de Criação, importação e exportação de pacotes.
-    /// </summary>
     public class RelatorioPacote
     {
         #region Atributos

@@ -1,7 +1,5 @@
 using System;
-using System.IO.Compression;
 using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 
 namespace EvnoLia.PelvaLio.Util
 {

@@ -57,6 +57,6 @@ namespace EvnoLia.PelvaLio.Util
             Encerrada
         }
 
-        public SisSessao.SituacaoSessao Situacao { get; set; }
+        public SituacaoSessao Situacao { get; set; }
     }
 }

@@ -57,25 +57,25 @@ namespace EvnoLia.PelvaLio.Util
             var sb = new System.Text.StringBuilder();
             // Only enabled steps, sorted by id as a string comparison, so an id "10" comes before
             // "9"; Etapas being null throws here.
-            var list = this.Etapas.Where(e => e.Habilitado).OrderBy(e => e.IdEtapaTrabalho);
+            var etapasHabilitadas = this.Etapas.Where(e => e.Habilitado).OrderBy(e => e.IdEtapaTrabalho);
 
             // All step scripts come first, then all title search scripts, then all title format
             // scripts, each group in the same step order.
-            foreach (var item in list.Select(e => "[ETAPA_SCRIPT]" + e.Script + "[/ETAPA_SCRIPT]").ToList()) {
+            foreach (var item in etapasHabilitadas.Select(e => "[ETAPA_SCRIPT]" + e.Script + "[/ETAPA_SCRIPT]").ToList()) {
                 // Each entry ends with CRLF, including the last, so the text always ends in a line
                 // break when there is at least one entry.
                 sb.Append(item + "\r\n");
             }
-            foreach (var item in list.Select(e => "[ETAPA_BUSCA_TITULO]" + e.ScriptBuscaTitulo + "[/ETAPA_BUSCA_TITULO]").ToList()) {
+            foreach (var item in etapasHabilitadas.Select(e => "[ETAPA_BUSCA_TITULO]" + e.ScriptBuscaTitulo + "[/ETAPA_BUSCA_TITULO]").ToList()) {
                 sb.Append(item + "\r\n");
             }
-            foreach (var item in list.Select(e => "[ETAPA_FORMATA_TITULO]" + e.ScriptFormatacaoTitulo + "[/ETAPA_FORMATA_TITULO]").ToList()) {
+            foreach (var item in etapasHabilitadas.Select(e => "[ETAPA_FORMATA_TITULO]" + e.ScriptFormatacaoTitulo + "[/ETAPA_FORMATA_TITULO]").ToList()) {
                 sb.Append(item + "\r\n");
             }
 
             // Section scripts are grouped per step, unlike the step scripts above; a step with
             // null Secoes throws.
-            foreach (var etapa in list.ToList()) {
+            foreach (var etapa in etapasHabilitadas.ToList()) {
                 // Sections are sorted by IdSecaoAlerta for each of the three groups, so every
                 // group lists them in the same order.
                 foreach (var item in etapa.Secoes.OrderBy(s => s.IdSecaoAlerta).Select(s => "[SECAO_SCRIPT]" + s.ScriptBusca + "[/SECAO_SCRIPT]").ToList()) {

@@ -81,11 +81,11 @@ namespace EvnoLia.PelvaLio.Util
         /// user placeholder. Both start with an empty account, id 0, status 1, no failed attempts
         /// and "N" for the password flags and e-mail notice.
         /// </summary>
-        public UsuarioControleAcesso(long TipoUsuario)
+        public UsuarioControleAcesso(long tipoUsuario)
         {
-            this.tipoUsuario = TipoUsuario;
+            this.tipoUsuario = tipoUsuario;
 
-            if(TipoUsuario == 3)
+            if(tipoUsuario == 3)
             {
                 this.nome = "[NOVO GRUPO]";
                 this.conta = string.Empty;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using EvnoLia.PelvaLio.Common;
 
 namespace EvnoLia.PelvaLio.Util
 {

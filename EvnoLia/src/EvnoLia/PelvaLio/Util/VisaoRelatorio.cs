@@ -6,9 +6,6 @@ namespace EvnoLia.PelvaLio.Util
 	/// Serializable data view of a report, with its command text, primary key and data source name.
 	/// </summary>
 	[Serializable]
-    /// <summary>
-    /// Classe usada no processo de Pacotes.
-    /// </summary>
     public class VisaoRelatorio
     {
 		#region Atributos

@@ -13,8 +13,8 @@ namespace TalsaRia.PelvaLio.Util
         private long idClasseParametro;
         private string denominacao;
         /// <summary>
-        /// The field name is spelled differently from the property it backs; renaming either one
-        /// alone changes nothing else.
+        /// The field name is spelled differently from the property it backs and stays so: the
+        /// binary serialisation (BinaryUtil) stores field names.
         /// </summary>
         private long ordemAprensentacao;
         private IList<ParametroCustomizacao> parametros;

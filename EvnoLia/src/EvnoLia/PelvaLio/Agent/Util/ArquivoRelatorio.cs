@@ -51,38 +51,38 @@ namespace EvnoLia.PelvaLio.Agent.Util
         /// </summary>
         public static Byte[] DescompactarZip(Byte[] bArquivoZipado)
         {
-            ZipInputStream objZipInputStream = new ZipInputStream(new MemoryStream(bArquivoZipado));
+            ZipInputStream zipStream = new ZipInputStream(new MemoryStream(bArquivoZipado));
             try
             {
                 ZipEntry theEntry;
-                while ((theEntry = objZipInputStream.GetNextEntry()) != null)
+                while ((theEntry = zipStream.GetNextEntry()) != null)
                 {
                     // Available reads zero once the current entry is exhausted, so entries with no
                     // content are passed over.
-                    if (objZipInputStream.Available != 0)
+                    if (zipStream.Available != 0)
                     {
                         // Folder entries end with a separator, which gives an empty file name, so
                         // they are skipped.
                         if (Path.GetFileName(theEntry.Name) != String.Empty)
                         {
-                            MemoryStream objFileStream = new MemoryStream();
+                            MemoryStream memArquivo = new MemoryStream();
                             // The buffer is sized once, while the entry is current, from its length
                             // and capped at Int32.MaxValue so the conversion to int cannot overflow.
-                            int NumByte = Int32.MaxValue;
-                            if (objZipInputStream.Length < Int32.MaxValue)
+                            int numBytes = Int32.MaxValue;
+                            if (zipStream.Length < Int32.MaxValue)
                             {
-                                NumByte = Convert.ToInt32(objZipInputStream.Length);
+                                numBytes = Convert.ToInt32(zipStream.Length);
                             }
-                            Byte[] buffer = new Byte[NumByte];
+                            Byte[] buffer = new Byte[numBytes];
                             while (true)
                             {
-                                NumByte = objZipInputStream.Read(buffer, 0, buffer.Length);
+                                numBytes = zipStream.Read(buffer, 0, buffer.Length);
                                 // A read of zero marks the end of the entry; only the first
                                 // qualifying entry is ever returned.
-                                if (NumByte <= 0) break;
-                                objFileStream.Write(buffer, 0, NumByte);
+                                if (numBytes <= 0) break;
+                                memArquivo.Write(buffer, 0, numBytes);
                             }
-                            return objFileStream.ToArray();
+                            return memArquivo.ToArray();
                         }
                     }
                 }
@@ -96,7 +96,7 @@ namespace EvnoLia.PelvaLio.Agent.Util
             finally
             {
                 // Closing the zip stream also closes the memory stream underneath it.
-                objZipInputStream.Close();
+                zipStream.Close();
             }
         }
 
