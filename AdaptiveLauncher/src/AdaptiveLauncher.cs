@@ -78,10 +78,8 @@ namespace Adaptive.Launcher
         public void Start()
         {
             instalaCertificado();
-            ThreadStart delegateThreadAtualizacao = new ThreadStart(executaAtualizacao);
-            threadAtualizacao = new Thread(delegateThreadAtualizacao);
-            ThreadStart delegateThreadMonitoramento = new ThreadStart(executaMonitoramento);
-            threadMonitoramento = new Thread(delegateThreadMonitoramento);
+            threadAtualizacao = new Thread(executaAtualizacao);
+            threadMonitoramento = new Thread(executaMonitoramento);
             estaRodando = true;
             threadAtualizacao.Start();
             threadMonitoramento.Start();
@@ -159,7 +157,7 @@ namespace Adaptive.Launcher
                 logger.Warn("Arquivos.MD5 não contém linhas.");
                 return false;
             }
-            string txt = File.ReadAllText(pathArquivosMD5).Replace('\0', Convert.ToChar(" "));
+            string txt = File.ReadAllText(pathArquivosMD5).Replace('\0', ' ');
             if (txt.Length == 0)
             {
                 logger.Warn("Arquivos.MD5 não contém nada.");
@@ -215,8 +213,7 @@ namespace Adaptive.Launcher
                 verificaDiretorioCriado(configuracaoVersao.DiretorioInstalacao, false);
                 var CNFVersao = AdaptiveCNF.ReadINI(configuracaoVersao.DiretorioInstalacao);
                 var pistaConfigurada = ObtemConfiguracaoComputadorPista(CNFVersao, out var configuracaoVersaoPista);
-                IDictionary<string, string> arqMd5;
-                var servicos = ObtemServicosDisponiveis(configuracaoVersao.DiretorioInstalacao, dadosInstalacao, configuracaoVersao.IdentificacaoServidor, out arqMd5);
+                var servicos = ObtemServicosDisponiveis(configuracaoVersao.DiretorioInstalacao, dadosInstalacao, configuracaoVersao.IdentificacaoServidor, out var _);
                 if (pistaConfigurada && SincronizadorInstalado(servicos))
                     AtualizaURLSincronizador(configuracaoVersaoPista);
                 var dadosAgo = dadosInstalacao.DadosInstalacao;
@@ -231,11 +228,11 @@ namespace Adaptive.Launcher
                     )
                 )
                 {
-                    var pastaTemp = string.Empty;
+                    var md5Instalacao = string.Empty;
                     progressoInstalacao("Obtendo o MD5 diretório de instalação.");
                     IDictionary<string, string> dicionarioInstalacao = new Dictionary<string, string>();
-                    ObtemMd5Diretorio(arquivosMd5Versao, configuracaoVersao.DiretorioInstalacao, out pastaTemp, out dicionarioInstalacao);
-                    if (!Manual && !pastaTemp.Equals(string.Empty) && ObtemTempoOcioso() < TEMPO_OCIOSO_ATUALIZACAO)
+                    ObtemMd5Diretorio(arquivosMd5Versao, configuracaoVersao.DiretorioInstalacao, out md5Instalacao, out dicionarioInstalacao);
+                    if (!Manual && !md5Instalacao.Equals(string.Empty) && ObtemTempoOcioso() < TEMPO_OCIOSO_ATUALIZACAO)
                     {
                         progressoInstalacao("Aguardando tempo ocioso sistema.");
                         return false;
@@ -248,10 +245,8 @@ namespace Adaptive.Launcher
                     }
 
                     IList<string> listaNaoAtualizar;
-                    IList<string> listaNaoDeletar;
                     IList<string> listaCopiarSys;
-                    IList<string> pastasCompactadasProfile;
-                    if (!obtemProfile(out listaNaoAtualizar, out listaNaoDeletar, out listaCopiarSys, out pastasCompactadasProfile))
+                    if (!obtemProfile(out listaNaoAtualizar, out var _, out listaCopiarSys, out var _))
                         return false;
                     if (!instalaArquivosVersao(configuracaoVersao.DiretorioInstalacao, listaNaoAtualizar, listaCopiarSys, arquivosMd5Versao))
                         return false;
@@ -293,10 +288,10 @@ namespace Adaptive.Launcher
                 }
                 foreach (var key in dicionarioArquivosMd5Versao.Keys.ToList())
                 {
-                    var key2 = key;
+                    var caminhoRelativo = key;
                     if (!SOWindows)
-                        key2 = key2.Replace("\\", "/");
-                    var arquivo = Path.Combine(diretorioInstalacao, key2.Remove(0, 1).Replace(".zip", ""));
+                        caminhoRelativo = caminhoRelativo.Replace("\\", "/");
+                    var arquivo = Path.Combine(diretorioInstalacao, caminhoRelativo.Remove(0, 1).Replace(".zip", ""));
                     if (File.Exists(arquivo))
                     {
                         if (Path.GetFileName(arquivo) == "broadcast.json" || Path.GetFileName(arquivo) == "config.json" && Path.GetDirectoryName(arquivo).ToLower().EndsWith("PDVCore".ToLower()))
@@ -392,46 +387,46 @@ namespace Adaptive.Launcher
                 }
             }
         }
-        public void DesinstalaDependencia(Servico s)
+        public void DesinstalaDependencia(Servico servico)
         {
-            logger.Debug("Desinstalando s.dependencia [" + s.Dependencia + "]");
-            Directory.Delete(Path.GetDirectoryName(s.Dependencia.PathInstalacao), true);
+            logger.Debug("Desinstalando s.dependencia [" + servico.Dependencia + "]");
+            Directory.Delete(Path.GetDirectoryName(servico.Dependencia.PathInstalacao), true);
         }
-        public void InstalaDependencia(Servico s, string identificacaoServidor)
+        public void InstalaDependencia(Servico servico, string identificacaoServidor)
         {
-            logger.Debug("Instalando s.dependencia [" + s.Dependencia + "]");
+            logger.Debug("Instalando s.dependencia [" + servico.Dependencia + "]");
             var md5 = string.Empty;
-            var arquivoMD5 = Path.Combine(Path.GetDirectoryName(s.Dependencia.PathInstalacao), ".md5");
+            var arquivoMD5 = Path.Combine(Path.GetDirectoryName(servico.Dependencia.PathInstalacao), ".md5");
             if (File.Exists(arquivoMD5))
                 md5 = File.ReadAllText(arquivoMD5);
             logger.Debug("md5Instalado = " + md5);
-            if (md5 != s.Dependencia.md5_executaveis)
+            if (md5 != servico.Dependencia.md5_executaveis)
             {
                 if(!md5.Equals(string.Empty))
                 {
-                    if (s.Dependencia.Configuracao.tipo_instalacao == 1)
+                    if (servico.Dependencia.Configuracao.tipo_instalacao == 1)
                     {
-                        if (s.Instalado && s.Iniciado)
+                        if (servico.Instalado && servico.Iniciado)
                         {
-                            if(!PararServico(Path.GetDirectoryName(s.Dependencia.PathInstalacao), s))
+                            if(!PararServico(Path.GetDirectoryName(servico.Dependencia.PathInstalacao), servico))
                             {
-                                throw new Exception("O Serviço [" + s + "] está rodando e não foi possível para-lo antes de extrair os arquivos.");
+                                throw new Exception("O Serviço [" + servico + "] está rodando e não foi possível para-lo antes de extrair os arquivos.");
                             }
                         }
                     }
-                    else if (s.Dependencia.Configuracao.tipo_instalacao == 2)
+                    else if (servico.Dependencia.Configuracao.tipo_instalacao == 2)
                     {
-                        Directory.Delete(Path.GetDirectoryName(s.Dependencia.PathInstalacao), true);
+                        Directory.Delete(Path.GetDirectoryName(servico.Dependencia.PathInstalacao), true);
                     }
                 }
-                if (!Download(s.Dependencia.PathInstalacao, s.Dependencia.url_instaladores, out var _))
+                if (!Download(servico.Dependencia.PathInstalacao, servico.Dependencia.url_instaladores, out var _))
                     return;
-                var sDiretorio = Path.GetDirectoryName(s.Dependencia.PathInstalacao);
-                if (!Directory.Exists(sDiretorio))
-                    Directory.CreateDirectory(sDiretorio);
-                ZipUtil.DescompactarDiretorio(s.Dependencia.PathInstalacao, sDiretorio);
-                File.WriteAllText(arquivoMD5, s.Dependencia.md5_executaveis);
-                configuraRealms(sDiretorio, new Dictionary<string, string>(), identificacaoServidor);
+                var diretorioDependencia = Path.GetDirectoryName(servico.Dependencia.PathInstalacao);
+                if (!Directory.Exists(diretorioDependencia))
+                    Directory.CreateDirectory(diretorioDependencia);
+                ZipUtil.DescompactarDiretorio(servico.Dependencia.PathInstalacao, diretorioDependencia);
+                File.WriteAllText(arquivoMD5, servico.Dependencia.md5_executaveis);
+                configuraRealms(diretorioDependencia, new Dictionary<string, string>(), identificacaoServidor);
             }
         }
         private bool verificaBancoAtualizado(string diretorioVersao, ConfigAdaptiveLauncher config)
@@ -521,12 +516,12 @@ namespace Adaptive.Launcher
                     return false;
                 }
                 var version = (string)drVersion["version"];
-                var parcial = version.Remove(version.IndexOf(".")).Substring(11);
-                int parcialInt = 0;
-                Int32.TryParse(parcial, out parcialInt);
+                var versaoPrincipal = version.Remove(version.IndexOf(".")).Substring(11);
+                int versaoPrincipalInt = 0;
+                Int32.TryParse(versaoPrincipal, out versaoPrincipalInt);
                 var msg = "Por favor instale uma das seguintes versões: [9.6.*] ou [10.*], sendo que a mais recomendada é a [10.*].";
                 var incompativel = version.StartsWith("PostgreSQL 9.0") || version.StartsWith("PostgreSQL 9.1") || version.StartsWith("PostgreSQL 9.2") || version.StartsWith("PostgreSQL 9.3") || version.StartsWith("PostgreSQL 9.4");
-                var versaoPDV = new decimal(30000);
+                var versaoPDV = 30000m;
                 if (dadosInstalacao.VersaoSelecionada != null)
                     versaoPDV = dadosInstalacao.VersaoSelecionada.LabelDecimal;
                 if (versaoPDV >= 21909)
@@ -544,7 +539,7 @@ namespace Adaptive.Launcher
                 }
                 if (version.StartsWith("PostgreSQL 9.6") || 
                     version.StartsWith("PostgreSQL 10.0") || version.StartsWith("PostgreSQL 10.1") || version.StartsWith("PostgreSQL 10.2") || version.StartsWith("PostgreSQL 10.3") || version.StartsWith("PostgreSQL 10.4") || version.StartsWith("PostgreSQL 10.5") || version.StartsWith("PostgreSQL 10.6") ||
-                    version.StartsWith("PostgreSQL 11.0") || version.StartsWith("PostgreSQL 11.1") || parcialInt >= 10
+                    version.StartsWith("PostgreSQL 11.0") || version.StartsWith("PostgreSQL 11.1") || versaoPrincipalInt >= 10
                    )
                 {
                     tuneDB(con);
@@ -659,12 +654,10 @@ namespace Adaptive.Launcher
                 ManagementObjectSearcher objSearcher = new ManagementObjectSearcher(objManagementScope, objQuery);
                 ManagementObjectCollection objCollection = objSearcher.Get();
                 Int64 tamanho = 0;
-                Int64 item = 0;
 
                 foreach (ManagementObject mobj in objCollection)
                 {
-                    item = Convert.ToInt64(mobj["Capacity"]);
-                    tamanho += item;
+                    tamanho += Convert.ToInt64(mobj["Capacity"]);
                 }
 
                 var memoriaPlacas = (decimal)(tamanho / 1024 / 1024 / 1024);
@@ -813,7 +806,7 @@ namespace Adaptive.Launcher
             Application.SetCompatibleTextRenderingDefault(false);
             Application.Run(new FormConfiguracao(modo));
         }
-        private PgSqlConnection obtemConexaoPostgres(ConfigAdaptiveLauncher config, string NewPwd, bool db)
+        private PgSqlConnection obtemConexaoPostgres(ConfigAdaptiveLauncher config, string novaSenha, bool db)
         {
             logger.Trace(string.Empty);
             try
@@ -834,7 +827,7 @@ namespace Adaptive.Launcher
                 }
                 catch (Exception)
                 {
-                    config.DbPassword = NewPwd;
+                    config.DbPassword = novaSenha;
                     conn_str = new StringBuilder();
                     conn_str.Append("Host=" + config.DbHost);
                     conn_str.Append(";Port=" + config.DbPort);
@@ -1143,30 +1136,30 @@ namespace Adaptive.Launcher
             logger.Trace(string.Empty);
             try
             {
-                List<string> listaDiretoriosNaoAtualizar = listaNaoAtualizar.Where(s => s.EndsWith(@"\")).ToList<string>();
-                List<string> listaTiposNaoAtualizar = listaNaoAtualizar.Where(s => s.StartsWith("*")).Select(s => s.ToLower()).ToList<string>();
+                List<string> listaDiretoriosNaoAtualizar = listaNaoAtualizar.Where(s => s.EndsWith(@"\")).ToList();
+                List<string> listaTiposNaoAtualizar = listaNaoAtualizar.Where(s => s.StartsWith("*")).Select(s => s.ToLower()).ToList();
 
-                List<string> listaDiretoriosCopiarSys = listaCopiarSys.Where(s => s.EndsWith(@"\")).ToList<string>();
-                List<string> listaTiposCopiarSys = listaCopiarSys.Where(s => s.StartsWith("*")).Select(s => s.ToLower()).ToList<string>();
+                List<string> listaDiretoriosCopiarSys = listaCopiarSys.Where(s => s.EndsWith(@"\")).ToList();
+                List<string> listaTiposCopiarSys = listaCopiarSys.Where(s => s.StartsWith("*")).Select(s => s.ToLower()).ToList();
 
                 foreach (string key in dicionarioArquivosMd5Versao.Keys)
                 {
-                    var key2 = key;
+                    var caminhoRelativo = key;
                     if (!SOWindows)
-                        key2 = key2.Replace("\\", "/");
-                    progressoInstalacao("Instalando arquivo: " + key2);
-                    var pathVersao = Path.Combine(diretorioVersao, key2.Remove(0, 1));
-                    var pathInstalacao = Path.Combine(diretorioInstalacao, key2.Remove(0, 1).Replace(".zip", ""));
+                        caminhoRelativo = caminhoRelativo.Replace("\\", "/");
+                    progressoInstalacao("Instalando arquivo: " + caminhoRelativo);
+                    var pathVersao = Path.Combine(diretorioVersao, caminhoRelativo.Remove(0, 1));
+                    var pathInstalacao = Path.Combine(diretorioInstalacao, caminhoRelativo.Remove(0, 1).Replace(".zip", ""));
                     verificaDiretorioCriado(Path.GetDirectoryName(pathInstalacao), false);
 
                     logger.Debug("NAO_ATUALIZAR");
-                    var dir = getDir(key2);
-                    var fulltask = false;
+                    var dir = getDir(caminhoRelativo);
+                    var constaNaLista = false;
                     while (!dir.Equals(string.Empty))
                     {
                         if (listaDiretoriosNaoAtualizar.Contains(dir + @"\"))
                         {
-                            fulltask = true;
+                            constaNaLista = true;
                             break;
                         }
                         dir = getDir(dir);
@@ -1174,18 +1167,18 @@ namespace Adaptive.Launcher
                     var extensao = @"*." + Path.GetExtension(pathInstalacao).ToLower().Replace(".", "");
 
                     if (listaTiposNaoAtualizar.Count(s => s == extensao) > 0 && File.Exists(pathInstalacao))
-                        fulltask = true;
+                        constaNaLista = true;
 
-                    if (listaNaoAtualizar.Contains(key2.Remove(0, 1).Replace(".zip", "")) && File.Exists(pathInstalacao))
-                        fulltask = true;
+                    if (listaNaoAtualizar.Contains(caminhoRelativo.Remove(0, 1).Replace(".zip", "")) && File.Exists(pathInstalacao))
+                        constaNaLista = true;
 
-                    if (File.Exists(pathInstalacao) && fulltask)
+                    if (File.Exists(pathInstalacao) && constaNaLista)
                         continue;
 
                     logger.Debug("COPIAR_PARA_SYSTEM_32...");
 
-                    dir = getDir(key2);
-                    fulltask = false;
+                    dir = getDir(caminhoRelativo);
+                    constaNaLista = false;
 
                     if (SOWindows)
                     {
@@ -1193,7 +1186,7 @@ namespace Adaptive.Launcher
                         {
                             if (listaDiretoriosCopiarSys.Contains(dir + @"\"))
                             {
-                                fulltask = true;
+                                constaNaLista = true;
                                 break;
                             }
                             dir = getDir(dir);
@@ -1201,10 +1194,10 @@ namespace Adaptive.Launcher
                         extensao = @"*." + Path.GetExtension(pathInstalacao).ToLower().Replace(".", "");
 
                         if (listaTiposCopiarSys.Count(s => s == extensao) > 0 && File.Exists(pathInstalacao))
-                            fulltask = true;
+                            constaNaLista = true;
 
-                        if (listaCopiarSys.Contains(key2.Remove(0, 1).Replace(".zip", "")) && File.Exists(pathInstalacao))
-                            fulltask = true;
+                        if (listaCopiarSys.Contains(caminhoRelativo.Remove(0, 1).Replace(".zip", "")) && File.Exists(pathInstalacao))
+                            constaNaLista = true;
                     }
 
                     if (Path.GetExtension(pathVersao).ToLower().Replace(".", "").Equals("zip"))
@@ -1212,9 +1205,9 @@ namespace Adaptive.Launcher
                         ZipUtil.DescompactarArquivo(pathVersao, pathInstalacao);
                     }
 
-                    if (fulltask)
+                    if (constaNaLista)
                     {
-                        var pathDestino = Path.Combine(Environment.SystemDirectory, Path.GetFileName(key2).Replace(".zip", ""));
+                        var pathDestino = Path.Combine(Environment.SystemDirectory, Path.GetFileName(caminhoRelativo).Replace(".zip", ""));
                         File.Copy(pathInstalacao, pathDestino, true);
                     }
                 }
@@ -1293,17 +1286,17 @@ namespace Adaptive.Launcher
                     progressoInstalacao("Arquivo profile não existente.");
                     return false;
                 }
-                IList<string> listString = File.ReadAllLines(path).ToList();
+                IList<string> linhas = File.ReadAllLines(path).ToList();
                 IList<Profile> listaIndices = new List<Profile>();
-                listaIndices.Add(new Profile { Index = listString.IndexOf("[NAO_ATUALIZAR]"), Tipo = ProfileType.NaoAtualizar });
-                listaIndices.Add(new Profile { Index = listString.IndexOf("[NAO_DELETAR]"), Tipo = ProfileType.NaoDeletar });
-                listaIndices.Add(new Profile { Index = listString.IndexOf("[COPIAR_SYS]"), Tipo = ProfileType.CopiarSys });
-                listaIndices.Add(new Profile { Index = listString.IndexOf("[SERVICOS]"), Tipo = ProfileType.Servicos });
-                listaIndices.Add(new Profile { Index = listString.IndexOf("[PASTAS_COMPACTADAS]"), Tipo = ProfileType.PastasCompactadas });
+                listaIndices.Add(new Profile { Index = linhas.IndexOf("[NAO_ATUALIZAR]"), Tipo = ProfileType.NaoAtualizar });
+                listaIndices.Add(new Profile { Index = linhas.IndexOf("[NAO_DELETAR]"), Tipo = ProfileType.NaoDeletar });
+                listaIndices.Add(new Profile { Index = linhas.IndexOf("[COPIAR_SYS]"), Tipo = ProfileType.CopiarSys });
+                listaIndices.Add(new Profile { Index = linhas.IndexOf("[SERVICOS]"), Tipo = ProfileType.Servicos });
+                listaIndices.Add(new Profile { Index = linhas.IndexOf("[PASTAS_COMPACTADAS]"), Tipo = ProfileType.PastasCompactadas });
                 listaIndices = listaIndices.Where(p => p.Index >= 0).OrderBy(p => p.Index).ToList();
                 for (int i = 0; i < listaIndices.Count; i++)
                 {
-                    var index = listString.Count;
+                    var index = linhas.Count;
                     if (i < listaIndices.Count - 1)
                         index = listaIndices[i + 1].Index;
                     for (int j = listaIndices[i].Index + 1; j < index; j++)
@@ -1311,19 +1304,19 @@ namespace Adaptive.Launcher
                         switch (listaIndices[i].Tipo)
                         {
                             case ProfileType.NaoAtualizar:
-                                listaNaoAtualizar.Add(listString[j]);
+                                listaNaoAtualizar.Add(linhas[j]);
                                 break;
                             case ProfileType.NaoDeletar:
-                                listaNaoDeletar.Add(listString[j]);
+                                listaNaoDeletar.Add(linhas[j]);
                                 break;
                             case ProfileType.CopiarSys:
-                                listaCopiarSys.Add(listString[j]);
+                                listaCopiarSys.Add(linhas[j]);
                                 break;
                             case ProfileType.Servicos:
-                                var resultado = listString[j].Split(new string[] { "=" }, StringSplitOptions.None);
+                                var resultado = linhas[j].Split(new string[] { "=" }, StringSplitOptions.None);
                                 if (resultado.Length != 2)
                                 {
-                                    logger.Error("Não foi possível identificar o serviço na linha " + j + " do arquivo 'profile.txt'. Fora do Padrão: " + listString[j]);
+                                    logger.Error("Não foi possível identificar o serviço na linha " + j + " do arquivo 'profile.txt'. Fora do Padrão: " + linhas[j]);
                                     break;
                                 }
                                 try
@@ -1332,12 +1325,12 @@ namespace Adaptive.Launcher
                                 }
                                 catch (Exception ex)
                                 {
-                                    logger.Error("Não foi possível identificar o serviço na linha " + j + " do arquivo 'profile.txt'. Fora do Padrão: " + listString[j] + ". Erro retornado: " + ex.Message);
+                                    logger.Error("Não foi possível identificar o serviço na linha " + j + " do arquivo 'profile.txt'. Fora do Padrão: " + linhas[j] + ". Erro retornado: " + ex.Message);
                                     break;
                                 }
                                 break;
                             case ProfileType.PastasCompactadas:
-                                listaPastasCompactadas.Add(listString[j]);
+                                listaPastasCompactadas.Add(linhas[j]);
                                 break;
                         }
                     }
@@ -1476,8 +1469,8 @@ namespace Adaptive.Launcher
                         logger.Trace("verificando o que já tem baixado...");
                         foreach (string nomeArquivo in DicionarioArquivosMD5Diretorio.Keys)
                         {
-                            var m = arquivosMd5.ContainsKey(nomeArquivo) ? arquivosMd5[nomeArquivo] : "";
-                            logger.Debug("Verificando arquivo [" + nomeArquivo + "] MD5 Diretório [" + DicionarioArquivosMD5Diretorio[nomeArquivo] + "] + MD5Online [" + m + "]");
+                            var md5Online = arquivosMd5.ContainsKey(nomeArquivo) ? arquivosMd5[nomeArquivo] : "";
+                            logger.Debug("Verificando arquivo [" + nomeArquivo + "] MD5 Diretório [" + DicionarioArquivosMD5Diretorio[nomeArquivo] + "] + MD5Online [" + md5Online + "]");
                             if (arquivosMd5.ContainsKey(nomeArquivo) && arquivosMd5[nomeArquivo] != DicionarioArquivosMD5Diretorio[nomeArquivo])
                             {
                                 if (manterCopiadoDiretorioLocal)
@@ -1510,7 +1503,7 @@ namespace Adaptive.Launcher
                         for (int cont = 0; cont < arqs.Count; cont++)
                         {
                             var nomeArquivo = arqs[cont];
-                            if (!downloadArquivo(manual, diretorio, url, nomeArquivo, client, Convert.ToInt32((((double)cont / (double)arqs.Count) * 100)), manterCopiadoDiretorioLocal, listaPastasCompactadas, out msgErro))
+                            if (!downloadArquivo(manual, diretorio, url, nomeArquivo, client, Convert.ToInt32((double)cont / arqs.Count * 100), manterCopiadoDiretorioLocal, listaPastasCompactadas, out msgErro))
                             {
                                 progressoInstalacao("Erro ao baixar arquivo [" + nomeArquivo + "]");
                                 return false;
@@ -1572,9 +1565,7 @@ namespace Adaptive.Launcher
                             return false;
                     }
                 }
-                if (obtemServicosProfile(path, out servicos))
-                    return true;
-                return false;
+                return obtemServicosProfile(path, out servicos);
             }
             catch (Exception ex)
             {
@@ -2009,7 +2000,7 @@ namespace Adaptive.Launcher
         public IDictionary<string, Servico> ObtemServicosDisponiveis(bool todosPossiveis, string diretorio, DadosInstalacaoAdaptiveGO dadosAdaptiveGo, string idServidorTerminal, out IDictionary<string, string> arqMd5)
         {
             arqMd5 = null;
-            var c = Path.GetFileName(diretorio);
+            var nomePastaInstalacao = Path.GetFileName(diretorio);
             string msgErro;
             var url = dadosAdaptiveGo != null ? dadosAdaptiveGo.VersaoSelecionada.url_atualizacao_frentecaixa : string.Empty;
             if (!url.Equals(string.Empty))
@@ -2019,8 +2010,8 @@ namespace Adaptive.Launcher
                     logger.Error(msgErro);
                 }
             }
-            var ok = ObtemServicosProfileVersao(url, out var servicos, out msgErro);
-            if (!ok || servicos.Count == 0)
+            var servicosDoProfile = ObtemServicosProfileVersao(url, out var servicos, out msgErro);
+            if (!servicosDoProfile || servicos.Count == 0)
             {
                 logger.Debug("Não conseguiu obter a lista de serviços do arquivo Profile.txt. Retornado a lista padrão...");
 
@@ -2028,32 +2019,32 @@ namespace Adaptive.Launcher
 
                 if (todosPossiveis)
                 {
-                    servicos.Add("Sincronizador", new Servico() { NomeProcesso = "Sincronizador", NomeServico = "Petros - Sincronizador - " + c });
-                    servicos.Add("Sincronizador Client", new Servico() { NomeProcesso = "sincronizadorclient", NomeServico = "Petros - Agent Sincronizador - " + c, Golang = true });
+                    servicos.Add("Sincronizador", new Servico() { NomeProcesso = "Sincronizador", NomeServico = "Petros - Sincronizador - " + nomePastaInstalacao });
+                    servicos.Add("Sincronizador Client", new Servico() { NomeProcesso = "sincronizadorclient", NomeServico = "Petros - Agent Sincronizador - " + nomePastaInstalacao, Golang = true });
                 }
                 else if (!SincronizadorGoHabilitado(dadosAdaptiveGo, idServidorTerminal))
                 {
-                    servicos.Add("Sincronizador", new Servico() { NomeProcesso = "Sincronizador", NomeServico = "Petros - Sincronizador - " + c });
+                    servicos.Add("Sincronizador", new Servico() { NomeProcesso = "Sincronizador", NomeServico = "Petros - Sincronizador - " + nomePastaInstalacao });
                 }
                 else
                 {
-                    servicos.Add("Sincronizador Client", new Servico() { NomeProcesso = "sincronizadorclient", NomeServico = "Petros - Agent Sincronizador - " + c, Golang = true });
+                    servicos.Add("Sincronizador Client", new Servico() { NomeProcesso = "sincronizadorclient", NomeServico = "Petros - Agent Sincronizador - " + nomePastaInstalacao, Golang = true });
                 }
 
-                servicos.Add("PdvCore", new Servico() { NomeProcesso = "pdvcore", NomeServico = "Petros - PDV Core - " + c, Golang = true });
-                servicos.Add("CompanyTec", new Servico() { NomeProcesso = "CompanyTec", NomeServico = "Petros - Automação de Bombas CompanyTec - " + c });
-                servicos.Add("Sem Parar", new Servico() { NomeProcesso = "SemParar", NomeServico = "Petros - Validador Sem Parar - " + c });
-                servicos.Add("Eztech", new Servico() { NomeProcesso = "Eztech", NomeServico = "Petros - Automação de Bombas Eztech - " + c });
-                servicos.Add("Catraca", new Servico() { NomeProcesso = "servidorcatraca", NomeServico = "Petros - Catraca - " + c, Golang = true });
-                servicos.Add("Impressora Termica Pedidos", new Servico() { NomeProcesso = "impressorapedidos", NomeServico = "Petros - Impressora Termica Pedidos - " + c, Golang = true });
-                servicos.Add("Microterminal FitBasico", new Servico() { NomeProcesso = "fitbasico", NomeServico = "Petros - Microterminal FitBasico - " + c, Golang = true });
-                servicos.Add("Microterminal Scubaterm", new Servico() { NomeProcesso = "scubaterm", NomeServico = "Petros - Microterminal Scubaterm - " + c, Golang = true });
-                servicos.Add("Sincronizador InforLub", new Servico() { NomeProcesso = "Inforlub", NomeServico = "Petros - Sincronizador InforLub - " + c });
-                servicos.Add("Monitor de Tanque", new Servico() { NomeProcesso = "medidor", NomeServico = "Petros - Monitor de Tanque - " + c, Golang = true });
-                servicos.Add("Monitor de Tanque - OLD", new Servico() { NomeProcesso = "medidortanque", NomeServico = "Petros - Monitor de Tanque - " + c, Golang = true });
-                servicos.Add("Perto Trap", new Servico() { NomeProcesso = "PertoTrap", NomeServico = "Petros - Perto Trap - " + c });
-                servicos.Add("Servidor Mobile", new Servico() { NomeProcesso = "servidormobile", NomeServico = "Petros - Servidor Mobile - " + c, Golang = true });
-                servicos.Add("Servidor Integrador Vendas", new Servico() { NomeProcesso = "leitorvendas", NomeServico = "Petros - Servidor Integrador Vendas - " + c, Golang = true });
+                servicos.Add("PdvCore", new Servico() { NomeProcesso = "pdvcore", NomeServico = "Petros - PDV Core - " + nomePastaInstalacao, Golang = true });
+                servicos.Add("CompanyTec", new Servico() { NomeProcesso = "CompanyTec", NomeServico = "Petros - Automação de Bombas CompanyTec - " + nomePastaInstalacao });
+                servicos.Add("Sem Parar", new Servico() { NomeProcesso = "SemParar", NomeServico = "Petros - Validador Sem Parar - " + nomePastaInstalacao });
+                servicos.Add("Eztech", new Servico() { NomeProcesso = "Eztech", NomeServico = "Petros - Automação de Bombas Eztech - " + nomePastaInstalacao });
+                servicos.Add("Catraca", new Servico() { NomeProcesso = "servidorcatraca", NomeServico = "Petros - Catraca - " + nomePastaInstalacao, Golang = true });
+                servicos.Add("Impressora Termica Pedidos", new Servico() { NomeProcesso = "impressorapedidos", NomeServico = "Petros - Impressora Termica Pedidos - " + nomePastaInstalacao, Golang = true });
+                servicos.Add("Microterminal FitBasico", new Servico() { NomeProcesso = "fitbasico", NomeServico = "Petros - Microterminal FitBasico - " + nomePastaInstalacao, Golang = true });
+                servicos.Add("Microterminal Scubaterm", new Servico() { NomeProcesso = "scubaterm", NomeServico = "Petros - Microterminal Scubaterm - " + nomePastaInstalacao, Golang = true });
+                servicos.Add("Sincronizador InforLub", new Servico() { NomeProcesso = "Inforlub", NomeServico = "Petros - Sincronizador InforLub - " + nomePastaInstalacao });
+                servicos.Add("Monitor de Tanque", new Servico() { NomeProcesso = "medidor", NomeServico = "Petros - Monitor de Tanque - " + nomePastaInstalacao, Golang = true });
+                servicos.Add("Monitor de Tanque - OLD", new Servico() { NomeProcesso = "medidortanque", NomeServico = "Petros - Monitor de Tanque - " + nomePastaInstalacao, Golang = true });
+                servicos.Add("Perto Trap", new Servico() { NomeProcesso = "PertoTrap", NomeServico = "Petros - Perto Trap - " + nomePastaInstalacao });
+                servicos.Add("Servidor Mobile", new Servico() { NomeProcesso = "servidormobile", NomeServico = "Petros - Servidor Mobile - " + nomePastaInstalacao, Golang = true });
+                servicos.Add("Servidor Integrador Vendas", new Servico() { NomeProcesso = "leitorvendas", NomeServico = "Petros - Servidor Integrador Vendas - " + nomePastaInstalacao, Golang = true });
             }
             if(dadosAdaptiveGo != null && dadosAdaptiveGo.VersaoSelecionada.compatibilidade_produtos_pdv != null)
             {
@@ -2066,11 +2057,11 @@ namespace Adaptive.Launcher
             {
                 var instalado = false;
                 var iniciado = false;
-                if (ok)
+                if (servicosDoProfile)
                 {
                     if (!s.NomeServico.EndsWith(" "))
                         s.NomeServico += " ";
-                    s.NomeServico += c;
+                    s.NomeServico += nomePastaInstalacao;
                 }
                 var nome = SOWindows ? s.NomeServico : s.NomeProcesso;
                 string path = string.Empty;
@@ -2120,18 +2111,18 @@ namespace Adaptive.Launcher
             {
                 return true;
             }
-            var ls = (dadosAdaptiveGo.lista_servidor_terminal ?? new ServidorTerminal[0]).Where(empresa => { return empresa.guid_servidor_terminal == identificadorServidor; });
-            if (ls.Count() == 0)
+            var servidores = (dadosAdaptiveGo.lista_servidor_terminal ?? new ServidorTerminal[0]).Where(servidor => { return servidor.guid_servidor_terminal == identificadorServidor; });
+            if (servidores.Count() == 0)
             {
                 return false;//Sem dados de configuração.
             }
-            return ls.First().sincronizador_assicrono_habilitado.Equals("S");
+            return servidores.First().sincronizador_assicrono_habilitado.Equals("S");
         }
         public Servico ObtemSincronizadorAntigo(string diretorio, IDictionary<string, string> arqMd5)
         {
             logger.Trace(string.Empty);
-            var c = Path.GetFileName(diretorio);
-            var s = new Servico() { NomeProcesso = "Sincronizador", NomeServico = "Petros - Sincronizador - " + c };
+            var nomePastaInstalacao = Path.GetFileName(diretorio);
+            var s = new Servico() { NomeProcesso = "Sincronizador", NomeServico = "Petros - Sincronizador - " + nomePastaInstalacao };
             VerificaStatusServico(SOWindows ? s.NomeServico : s.NomeProcesso, out var instalado, out var iniciado);
             s.Instalado = instalado;
             s.Iniciado = iniciado;
@@ -2148,13 +2139,13 @@ namespace Adaptive.Launcher
             }
             return s;
         }
-        private void IniciarTodosServicos(string diretorio, DadosInstalacaoAdaptiveGO d, string idServ)
+        private void IniciarTodosServicos(string diretorio, DadosInstalacaoAdaptiveGO dadosInstalacao, string identificacaoServidor)
         {
             logger.Error(string.Empty);
             progressoInstalacao("Iniciando Serviços...");
             try
             {
-                var servicos = ObtemServicosDisponiveis(diretorio, d, idServ, out var _);
+                var servicos = ObtemServicosDisponiveis(diretorio, dadosInstalacao, identificacaoServidor, out var _);
                 foreach (var s in servicos.Values)
                 {
                     if (s.Instalado && !s.Iniciado)
@@ -2297,8 +2288,8 @@ namespace Adaptive.Launcher
                     comando = comando + "; Data modificação do arquivo: " + dataModificacaoArquivo.ToString("yyyy-MM-dd HH:mm:ss");
                     if (bancoEmTrust != ultimoRegistroTrust)
                     {
-                        var checksumArquivos = string.Empty;
-                        var checksumArquivosAntigo = string.Empty;
+                        var checksumCalculado = string.Empty;
+                        var checksumAtual = string.Empty;
                         var sqlCalculoHash = "SELECT COALESCE(upper(md5(md5(string_agg(checksum, '') || '" + DecryptRijndael(ch_int) + "'))), '') AS checksum_calculado\r\nFROM(SELECT checksum\r\nFROM comando_sql\r\nORDER BY id_comando_sql) AS r";
                         using (PgSqlCommand cmd = new PgSqlCommand(sqlCalculoHash, con))
                         {
@@ -2306,7 +2297,7 @@ namespace Adaptive.Launcher
                             var dr = cmd.ExecuteReader();
                             if (dr.Read())
                             {
-                                checksumArquivos = (string)dr["checksum_calculado"];
+                                checksumCalculado = (string)dr["checksum_calculado"];
                             }
                         }
                         using (PgSqlCommand cmd = new PgSqlCommand("SELECT valor_alfanumerico AS checksum_atual FROM sis_parametro WHERE id_parametro = 'md5_petros_update'", con))
@@ -2315,7 +2306,7 @@ namespace Adaptive.Launcher
                             var dr = cmd.ExecuteReader();
                             if (dr.Read())
                             {
-                                checksumArquivosAntigo = (string)dr["checksum_atual"];
+                                checksumAtual = (string)dr["checksum_atual"];
                             }
                         }
                         using (PgSqlCommand cmd = new PgSqlCommand())
@@ -2326,12 +2317,12 @@ namespace Adaptive.Launcher
                             cmd.CommandText = "INSERT INTO comando_sql (id_comando_sql, data_comando_sql, usuario_comando_sql, comando, checksum ) \r\n" +
                                             "VALUES (NEXTVAL('seq_chave_primaria'), '" + data.ToString("yyyy-MM-dd HH:mm:ss") + "', 'petros_update', '" + comando + "', upper(md5(md5('" + data.ToString("yyyy-MM-dd HH:mm:ss") + "' || '" + comando + "' || 'petros_update' || '" + DecryptRijndael(ch_int) + "'))));";
                             cmd.ExecuteNonQuery();
-                            if (checksumArquivosAntigo == checksumArquivos)//Atualiza apenas caso não tenha sido alterado os dados na tabela
+                            if (checksumAtual == checksumCalculado)//Atualiza apenas caso não tenha sido alterado os dados na tabela
                             {
-                                using (PgSqlCommand cmd2 = new PgSqlCommand("UPDATE sis_parametro SET valor_alfanumerico = \r\n(SELECT  upper(md5(md5(string_agg(checksum, '') || '" + DecryptRijndael(ch_int) + "')))\r\nFROM (SELECT checksum\r\nFROM comando_sql\r\nORDER BY id_comando_sql) AS r)\r\nWHERE id_parametro = 'md5_petros_update';", con))
+                                using (PgSqlCommand cmdAtualizaChecksum = new PgSqlCommand("UPDATE sis_parametro SET valor_alfanumerico = \r\n(SELECT  upper(md5(md5(string_agg(checksum, '') || '" + DecryptRijndael(ch_int) + "')))\r\nFROM (SELECT checksum\r\nFROM comando_sql\r\nORDER BY id_comando_sql) AS r)\r\nWHERE id_parametro = 'md5_petros_update';", con))
                                 {
-                                    cmd2.CommandType = CommandType.Text;
-                                    cmd2.ExecuteNonQuery();
+                                    cmdAtualizaChecksum.CommandType = CommandType.Text;
+                                    cmdAtualizaChecksum.ExecuteNonQuery();
                                 }
                             }
                         }
@@ -2358,7 +2349,7 @@ namespace Adaptive.Launcher
                 using (PgSqlConnection con = new PgSqlConnection(conn_str.ToString()))
                 {
                     con.Open();
-                    PgSqlTransaction vEG_Cmd_Transaction = con.BeginTransaction(IsolationLevel.ReadCommitted);
+                    PgSqlTransaction transacao = con.BeginTransaction(IsolationLevel.ReadCommitted);
                     try
                     {
                         using (PgSqlCommand cmdTabAuditoriaSisParamExiste = new PgSqlCommand("SELECT 1 FROM pg_class WHERE relname = 'sis_parametro'", con))
@@ -2366,7 +2357,7 @@ namespace Adaptive.Launcher
                             cmdTabAuditoriaSisParamExiste.CommandType = CommandType.Text;
                             if (!cmdTabAuditoriaSisParamExiste.ExecuteReader().Read())
                             {
-                                vEG_Cmd_Transaction.Rollback();
+                                transacao.Rollback();
                                 return false;
                             }
                         }
@@ -2407,11 +2398,11 @@ namespace Adaptive.Launcher
                                 }
                             }
                         }
-                        vEG_Cmd_Transaction.Commit();
+                        transacao.Commit();
                     }
                     catch (Exception ex)
                     {
-                        vEG_Cmd_Transaction.Rollback();
+                        transacao.Rollback();
                         throw ex;
                     }
                 }
@@ -2438,22 +2429,22 @@ namespace Adaptive.Launcher
                 using (PgSqlConnection con = new PgSqlConnection(conn_str.ToString()))
                 {
                     con.Open();
-                    PgSqlTransaction vEG_Cmd_Transaction = con.BeginTransaction(IsolationLevel.ReadCommitted);
+                    PgSqlTransaction transacao = con.BeginTransaction(IsolationLevel.ReadCommitted);
                     try
                     {
                         //registra o último servidor na configuração
                         var sql = "UPDATE sis_parametro SET valor_alfanumerico = :url WHERE id_parametro = 'url_sincronizador';";
-                        using (PgSqlCommand cmdTabAuditoriaSisParamExiste = new PgSqlCommand(sql, con))
+                        using (PgSqlCommand cmdAtualizaUrlSincronizador = new PgSqlCommand(sql, con))
                         {
-                            cmdTabAuditoriaSisParamExiste.CommandType = CommandType.Text;
-                            cmdTabAuditoriaSisParamExiste.Parameters.AddWithValue("url", config.UrlSincronizador);
-                            cmdTabAuditoriaSisParamExiste.ExecuteNonQuery();
+                            cmdAtualizaUrlSincronizador.CommandType = CommandType.Text;
+                            cmdAtualizaUrlSincronizador.Parameters.AddWithValue("url", config.UrlSincronizador);
+                            cmdAtualizaUrlSincronizador.ExecuteNonQuery();
                         }
-                        vEG_Cmd_Transaction.Commit();
+                        transacao.Commit();
                     }
                     catch (Exception ex)
                     {
-                        vEG_Cmd_Transaction.Rollback();
+                        transacao.Rollback();
                         throw ex;
                     }
                 }
@@ -2468,8 +2459,8 @@ namespace Adaptive.Launcher
         private void monitorarServicos(ConfigAdaptiveLauncher configuracaoVersao)
         {
             logger.Trace(string.Empty);
-            var ss = ObtemServicosDisponiveis(true, configuracaoVersao.DiretorioInstalacao, null, string.Empty, out var _);
-            foreach (var s in ss.Values.Where(s=>s.Instalado && !s.Iniciado).ToList())
+            var servicos = ObtemServicosDisponiveis(true, configuracaoVersao.DiretorioInstalacao, null, string.Empty, out var _);
+            foreach (var s in servicos.Values.Where(s=>s.Instalado && !s.Iniciado).ToList())
             {
                 iniciarServico(configuracaoVersao.DiretorioInstalacao, s);
             }
@@ -2492,10 +2483,10 @@ namespace Adaptive.Launcher
                     porta = (int)args["porta"],
                     chave = (string)args["chave"]
                 };
-                var modoHE = ModoConfiguracao.Retaguarda;
+                var modo = ModoConfiguracao.Retaguarda;
                 if (dados.porta == 0 && dados.chave == "RzBusiness")
-                    modoHE = ModoConfiguracao.Rz;
-                Application.Run(new FormStatusAtualizacao(this, false, dados, modoHE));
+                    modo = ModoConfiguracao.Rz;
+                Application.Run(new FormStatusAtualizacao(this, false, dados, modo));
             }
         }
         public bool InstanciarRetaguarda(string dominio, int porta, string chave, bool automatico)
@@ -2751,18 +2742,18 @@ namespace Adaptive.Launcher
             return retorno;
         }
 
-        private void instalaCertificadosVelvefen(string diretorioInstalacao, string urlBase, string dominio, string token, out RzDados d)
+        private void instalaCertificadosVelvefen(string diretorioInstalacao, string urlBase, string dominio, string token, out RzDados rzDados)
         {
             logger.Trace(string.Empty);
             logger.Debug("diretorioInstalacao=" + diretorioInstalacao);
             logger.Debug("dominio=" + dominio);
-            d = new RzDados();
+            rzDados = new RzDados();
             try
             {
 				var urlRzDados = urlBase + "/ago/api/v1/rzdados/" + dominio;
                 var retorno = Task.Run(async () => await AdaptiveGOUtil.AdaptiveGoGet(urlBase, urlRzDados, token)).Result;
-                d = JsonConvert.DeserializeObject<RzDados>(retorno);
-                if (d.local)
+                rzDados = JsonConvert.DeserializeObject<RzDados>(retorno);
+                if (rzDados.local)
                     return;
             }
             catch (Exception ex)
@@ -2873,44 +2864,43 @@ namespace Adaptive.Launcher
             {
                 File.WriteAllText(arquivo, "[Petros]");
             }
-            var ArquivosVersaoAtual = AdaptiveCNF.ReadINI(diretorio);
-            if (!ArquivosVersaoAtual.ContainsKey("Petros"))
-                ArquivosVersaoAtual.Add("Petros", new Dictionary<string, string>());
-            if (!ArquivosVersaoAtual["Petros"].ContainsKey("Servidor"))
-                ArquivosVersaoAtual["Petros"].Add("Servidor", string.Empty);
-            ArquivosVersaoAtual["Petros"]["Servidor"] = string.Format("Servidor={0}; Porta={1}; ChaveSeguranca={2}", dominio + ".servidor.example", porta, chave);
-            if (!ArquivosVersaoAtual["Petros"].ContainsKey("Servidor"))
-                ArquivosVersaoAtual["Petros"].Add("Servidor", string.Empty);
-            if (!ArquivosVersaoAtual["Petros"].ContainsKey("Usuario"))
-                ArquivosVersaoAtual["Petros"].Add("Usuario", string.Empty);
-            if (!ArquivosVersaoAtual["Petros"].ContainsKey("Tema"))
-                ArquivosVersaoAtual["Petros"].Add("Tema", "Office 2013");
-            if (!ArquivosVersaoAtual["Petros"].ContainsKey("UltimoUsuarioUtilizado"))
-                ArquivosVersaoAtual["Petros"].Add("UltimoUsuarioUtilizado", string.Empty);
-            if (!ArquivosVersaoAtual["Petros"].ContainsKey("UltimaEmpresaUtilizada"))
-                ArquivosVersaoAtual["Petros"].Add("UltimaEmpresaUtilizada", string.Empty);
-            if (!ArquivosVersaoAtual.ContainsKey("SincronizadorETL"))
-                ArquivosVersaoAtual.Add("SincronizadorETL", new Dictionary<string, string>());
-            if (!ArquivosVersaoAtual["SincronizadorETL"].ContainsKey("Servidor"))
-                ArquivosVersaoAtual["SincronizadorETL"].Add("Servidor", string.Empty);
-            ArquivosVersaoAtual["SincronizadorETL"]["Servidor"] = ArquivosVersaoAtual["Petros"]["Servidor"];
-            if (!ArquivosVersaoAtual["SincronizadorETL"].ContainsKey("Assinatura"))
-                ArquivosVersaoAtual["SincronizadorETL"].Add("Assinatura", string.Empty);
-            AdaptiveCNF.ForceWriteINI(ArquivosVersaoAtual, diretorio);
+            var CNFRetaguarda = AdaptiveCNF.ReadINI(diretorio);
+            if (!CNFRetaguarda.ContainsKey("Petros"))
+                CNFRetaguarda.Add("Petros", new Dictionary<string, string>());
+            if (!CNFRetaguarda["Petros"].ContainsKey("Servidor"))
+                CNFRetaguarda["Petros"].Add("Servidor", string.Empty);
+            CNFRetaguarda["Petros"]["Servidor"] = string.Format("Servidor={0}; Porta={1}; ChaveSeguranca={2}", dominio + ".servidor.example", porta, chave);
+            if (!CNFRetaguarda["Petros"].ContainsKey("Servidor"))
+                CNFRetaguarda["Petros"].Add("Servidor", string.Empty);
+            if (!CNFRetaguarda["Petros"].ContainsKey("Usuario"))
+                CNFRetaguarda["Petros"].Add("Usuario", string.Empty);
+            if (!CNFRetaguarda["Petros"].ContainsKey("Tema"))
+                CNFRetaguarda["Petros"].Add("Tema", "Office 2013");
+            if (!CNFRetaguarda["Petros"].ContainsKey("UltimoUsuarioUtilizado"))
+                CNFRetaguarda["Petros"].Add("UltimoUsuarioUtilizado", string.Empty);
+            if (!CNFRetaguarda["Petros"].ContainsKey("UltimaEmpresaUtilizada"))
+                CNFRetaguarda["Petros"].Add("UltimaEmpresaUtilizada", string.Empty);
+            if (!CNFRetaguarda.ContainsKey("SincronizadorETL"))
+                CNFRetaguarda.Add("SincronizadorETL", new Dictionary<string, string>());
+            if (!CNFRetaguarda["SincronizadorETL"].ContainsKey("Servidor"))
+                CNFRetaguarda["SincronizadorETL"].Add("Servidor", string.Empty);
+            CNFRetaguarda["SincronizadorETL"]["Servidor"] = CNFRetaguarda["Petros"]["Servidor"];
+            if (!CNFRetaguarda["SincronizadorETL"].ContainsKey("Assinatura"))
+                CNFRetaguarda["SincronizadorETL"].Add("Assinatura", string.Empty);
+            AdaptiveCNF.ForceWriteINI(CNFRetaguarda, diretorio);
         }
         public IDictionary<string, Servico> ObtemServicosRetaguarda(string diretorio)
         {
             logger.Trace(string.Empty);
             logger.Debug("diretorio=" + diretorio);
-            var c = Path.GetFileName(diretorio);
+            var nomePastaInstalacao = Path.GetFileName(diretorio);
             var servicos = new Dictionary<string, Servico>();
-            servicos.Add("SincronizadorETL", new Servico() { NomeProcesso = "SincronizadorETL", NomeServico = "Petros - Sincronizador ETL - " + c });
+            servicos.Add("SincronizadorETL", new Servico() { NomeProcesso = "SincronizadorETL", NomeServico = "Petros - Sincronizador ETL - " + nomePastaInstalacao });
             foreach (Servico s in servicos.Values)
             {
                 VerificaStatusServico(SOWindows ? s.NomeServico : s.NomeProcesso, out var instalado, out var iniciado);
                 s.Instalado = instalado;
                 s.Iniciado = iniciado;
-                s.Disponivel = false;
                 s.SubDir = Path.Combine(diretorio, "SincronizadorETL.exe");
                 s.Disponivel = File.Exists(s.SubDir);
             }
