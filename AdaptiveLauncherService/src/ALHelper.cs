@@ -54,13 +54,13 @@ namespace Adaptive.Launcher.Service
 
         private static string obtemURLBase()
         {
-            string urlbase = URL_BASE_OFICIAL;
-            string pathurlbase = Path.Combine(diretorioPadrao, "url_base.txt");
-            if (File.Exists(pathurlbase))
+            string urlBase = URL_BASE_OFICIAL;
+            string pathUrlBase = Path.Combine(diretorioPadrao, "url_base.txt");
+            if (File.Exists(pathUrlBase))
             {
-                urlbase = File.ReadAllText(pathurlbase).Trim();
+                urlBase = File.ReadAllText(pathUrlBase).Trim();
             }
-            return urlbase;
+            return urlBase;
         }
 
         private static string URLMd5()
@@ -96,10 +96,10 @@ namespace Adaptive.Launcher.Service
                 {
                     md5Atual = ObtemMD5Arquivo(pathAdaptiveLauncherAtual);
                 }
-                string md5AdaptiveLauncher = string.Empty;
+                string md5Baixado = string.Empty;
                 if (File.Exists(pathArquivoAdaptiveLauncher))
                 {
-                    md5AdaptiveLauncher = ObtemMD5Arquivo(pathArquivoAdaptiveLauncher);
+                    md5Baixado = ObtemMD5Arquivo(pathArquivoAdaptiveLauncher);
                 }
 
                 using (WebClient webClient = new WebClient())
@@ -108,7 +108,7 @@ namespace Adaptive.Launcher.Service
                     webClient.DownloadFile(url, pathArquivoMD5);
                     md5Online = File.ReadAllLines(pathArquivoMD5)[0];
 
-                    if (!md5Online.Equals(md5AdaptiveLauncher))
+                    if (!md5Online.Equals(md5Baixado))
                     {
                         url = URLArquivo();
                         webClient.DownloadFile(url, pathArquivoAdaptiveLauncher);

@@ -17,14 +17,14 @@ namespace Adaptive.Launcher.Service
     {
         private Thread threadAtualizacao = null;
         private bool estaRodando = false;
-        private bool Windows;
+        private bool windows;
         private static Logger logger = LogManager.GetCurrentClassLogger();
         private Assembly assembly = null;
         IAdaptiveLauncher launcher = null;
 
         public AdaptiveLauncherService()
         {
-            Windows = (Type.GetType("Mono.Runtime") == null);
+            windows = (Type.GetType("Mono.Runtime") == null);
             this.InitializeComponent();
         }
 
@@ -82,9 +82,9 @@ namespace Adaptive.Launcher.Service
             bool retorno = false;
             try
             {
-                string processName = Process.GetCurrentProcess().ProcessName;
-                logger.Debug(processName);
-                retorno = (Process.GetProcessesByName(processName).Length > 1);
+                string nomeProcesso = Process.GetCurrentProcess().ProcessName;
+                logger.Debug(nomeProcesso);
+                retorno = (Process.GetProcessesByName(nomeProcesso).Length > 1);
                 return retorno;
             }
             catch (Exception ex)
@@ -109,12 +109,12 @@ namespace Adaptive.Launcher.Service
                 {
                     try
                     {
-                        int countWhile = 0;
+                        int segundosAguardados = 0;
                         logger.Debug("Aguardando Intervalo de Atualização.");
-                        while ((!primeiraExecucao) && (estaRodando) && (countWhile < intervalo))
+                        while ((!primeiraExecucao) && (estaRodando) && (segundosAguardados < intervalo))
                         {
                             Thread.Sleep(1000);
-                            countWhile++;
+                            segundosAguardados++;
                         }
 
                         if (!estaRodando)
@@ -143,7 +143,7 @@ namespace Adaptive.Launcher.Service
                                     {
                                         estaRodando = false;
                                         launcher.Stop();
-                                        if (Windows)
+                                        if (windows)
                                         {
                                             Process.Start(Assembly.GetEntryAssembly().Location, "--iniciar");                                           
                                         }
@@ -190,9 +190,9 @@ namespace Adaptive.Launcher.Service
                             launcher.Start();
                         }
                     }
-                    catch (Exception e1)
+                    catch (Exception ex)
                     {
-                        logger.Error(e1.ToString());
+                        logger.Error(ex.ToString());
                     }
                 }
             }

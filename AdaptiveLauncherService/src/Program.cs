@@ -58,12 +58,12 @@ namespace Adaptive.Launcher.Service
                         try
                         {
 
-                            string[] parametroInstanciar = args[1].Split(';');
-                            IDictionary<string, object> parametrosInstanciar = new System.Collections.Generic.Dictionary<string,object>();
+                            string[] partes = args[1].Split(';');
+                            IDictionary<string, object> parametrosInstanciar = new Dictionary<string, object>();
 
-                            parametrosInstanciar.Add("dominio", parametroInstanciar[0]);
-                            parametrosInstanciar.Add("porta", Convert.ToInt32(parametroInstanciar[1]));
-                            parametrosInstanciar.Add("chave", parametroInstanciar[2]);
+                            parametrosInstanciar.Add("dominio", partes[0]);
+                            parametrosInstanciar.Add("porta", Convert.ToInt32(partes[1]));
+                            parametrosInstanciar.Add("chave", partes[2]);
                             adaptiveLauncher.Acao("Instanciar", parametrosInstanciar);
                         }
                         catch (Exception ex)
@@ -94,10 +94,10 @@ namespace Adaptive.Launcher.Service
                         try
                         {
 
-                           string[] parametroInstanciar = args[1].Split(';');
-                            IDictionary<string, object> parametrosInstanciar = new System.Collections.Generic.Dictionary<string,object>();
+                           string[] partes = args[1].Split(';');
+                            IDictionary<string, object> parametrosInstanciar = new Dictionary<string, object>();
 
-                            parametrosInstanciar.Add("dominio", parametroInstanciar[0]);
+                            parametrosInstanciar.Add("dominio", partes[0]);
                             parametrosInstanciar.Add("porta", 0);
                             parametrosInstanciar.Add("chave", "RzBusiness");
                             adaptiveLauncher.Acao("Instanciar", parametrosInstanciar);
@@ -115,7 +115,7 @@ namespace Adaptive.Launcher.Service
                         break;
                     }
                     case "--configurar":
-                        IAdaptiveLauncher configurarHelp = carregaDll();
+                        IAdaptiveLauncher launcher = carregaDll();
                         try
                         {
                             ModoConfiguracao modoConfiguracao = ModoConfiguracao.FrenteDeCaixa;
@@ -129,7 +129,7 @@ namespace Adaptive.Launcher.Service
                                     modoConfiguracao = ModoConfiguracao.Rz;
                                 }
                             }
-                            configurarHelp.Configura(modoConfiguracao);
+                            launcher.Configura(modoConfiguracao);
                         }
                         catch (Exception ex)
                         {

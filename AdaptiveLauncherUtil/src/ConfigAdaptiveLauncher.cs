@@ -71,7 +71,7 @@ namespace Adaptive.Launcher.Util
         public string DbUser { get; set; }
         /// <summary>
         /// The password properties use explicit backing fields that start empty. This keeps them
-        /// non-empty-null even if the constructor changes.
+        /// non-null even if the constructor changes.
         /// </summary>
         private string dbPwd = string.Empty;
         public string DbPassword { get => dbPwd; set => dbPwd = value; }
@@ -80,7 +80,7 @@ namespace Adaptive.Launcher.Util
         private string dbRoPwd = string.Empty;
         public string DbRoPassword { get => dbRoPwd; set => dbRoPwd = value; }
         /// <summary>
-        /// Is a plain flag that the constructor sets to false and the clone copies unchanged.
+        /// A plain flag that the constructor sets to false and the clone copies unchanged.
         /// </summary>
         public bool SenhaAtualizada { get; set; }
         public string LabelVersao { get; set; }

@@ -87,20 +87,20 @@ namespace AdaptiveGO
             var auth = ctx.Request.Headers["Authorization"] ?? string.Empty;
             if (!auth.StartsWith("Bearer ") || !tokens.TryGetValue(auth.Substring(7).Trim(), out var usuario))
                 return Responde(ctx, 401, Mensagem("Token inválido ou ausente."));
-            var p = caminho.Substring(5).Split('/');
+            var partes = caminho.Substring(5).Split('/');
             string arquivo = null;
-            switch (string.Join("/", p.Take(3)) + "/" + p.Length)
+            switch (string.Join("/", partes.Take(3)) + "/" + partes.Length)
             {
                 case "users/v2/dadosInstalacao/3": arquivo = Path.Combine("usuarios", usuario, "dadosInstalacao.json"); break;
                 case "genusers/v1/dadosretaguardas/3": arquivo = Path.Combine("usuarios", usuario, "dadosretaguardas.json"); break;
-                case "api/v2/urlfc/5": arquivo = Path.Combine("dominios", p[3], "urlfc.json"); break;
-                case "api/v2/urlretaguarda/4": arquivo = Path.Combine("dominios", p[3], "urlretaguarda.json"); break;
-                case "api/v1/urlretaguarda/4": arquivo = Path.Combine("dominios", p[3], "urlretaguarda.txt"); break;
-                case "api/v1/rzdados/4": arquivo = Path.Combine("dominios", p[3], "rzdados.json"); break;
-                case "api/v1/rzcerts/4": arquivo = Path.Combine("rzcerts", p[3]); break;
-                case "api/v1/atualizatarefa/5" when p[4] == "C" || p[4] == "E":
+                case "api/v2/urlfc/5": arquivo = Path.Combine("dominios", partes[3], "urlfc.json"); break;
+                case "api/v2/urlretaguarda/4": arquivo = Path.Combine("dominios", partes[3], "urlretaguarda.json"); break;
+                case "api/v1/urlretaguarda/4": arquivo = Path.Combine("dominios", partes[3], "urlretaguarda.txt"); break;
+                case "api/v1/rzdados/4": arquivo = Path.Combine("dominios", partes[3], "rzdados.json"); break;
+                case "api/v1/rzcerts/4": arquivo = Path.Combine("rzcerts", partes[3]); break;
+                case "api/v1/atualizatarefa/5" when partes[4] == "C" || partes[4] == "E":
                     lock (travaTarefa)
-                        File.AppendAllText(Path.Combine(pastaDados, "atualizatarefa.log"), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + ";" + p[3] + ";" + p[4] + Environment.NewLine);
+                        File.AppendAllText(Path.Combine(pastaDados, "atualizatarefa.log"), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + ";" + partes[3] + ";" + partes[4] + Environment.NewLine);
                     return Responde(ctx, 200, "OK", Tipo(".txt"));
             }
             var completo = arquivo == null ? null : Path.Combine(pastaDados, arquivo);
