@@ -50,9 +50,9 @@ namespace Adaptive.Launcher
                 retorno.Ok = true;
                 retorno.Retorno = dadosJson;
             }
-            catch (Exception X)
+            catch (Exception ex)
             {
-                retorno.Ok = false; retorno.Retorno = X.Message;
+                retorno.Ok = false; retorno.Retorno = ex.Message;
             }
             finally
             {
@@ -77,9 +77,9 @@ namespace Adaptive.Launcher
                 retorno.Ok = true;
                 retorno.Retorno = dadosJson;
             }
-            catch (Exception X)
+            catch (Exception ex)
             {
-                retorno.Ok = false; retorno.Retorno = X.Message;
+                retorno.Ok = false; retorno.Retorno = ex.Message;
             }
             finally
             {
@@ -98,12 +98,12 @@ namespace Adaptive.Launcher
                 // ConfigAdaptiveLauncher, and the domain is prefilled only here.
                 if (modo == ModoConfiguracao.FrenteDeCaixa)
                 {
-                    // Carrega dominio (caso existente) do bloco [PetrosUpdateService] chave 'Config' do adaptivecnf.ini.
-                    var r = AdaptiveCNF.ReadINI();
-                    if (r.ContainsKey("PetrosUpdateService") && r["PetrosUpdateService"].ContainsKey("Config"))
+                    // Carrega dominio (caso existente) do bloco [PetrosUpdateService] chave 'Config' do Adaptive.ini.
+                    var ini = AdaptiveCNF.ReadINI();
+                    if (ini.ContainsKey("PetrosUpdateService") && ini["PetrosUpdateService"].ContainsKey("Config"))
                     {
-                        var cfg = PelvaLioHelper.DecryptRijndael(r["PetrosUpdateService"]["Config"]);
-                        config = (ConfigAdaptiveLauncher)JsonConvert.DeserializeObject(cfg, typeof(ConfigAdaptiveLauncher));
+                        var cfg = PelvaLioHelper.DecryptRijndael(ini["PetrosUpdateService"]["Config"]);
+                        config = JsonConvert.DeserializeObject<ConfigAdaptiveLauncher>(cfg);
                         logger.Debug("config=" + config);
                     }
                 }
@@ -144,10 +144,10 @@ namespace Adaptive.Launcher
                                             panelModoRetaguarda.Visible = true;
                                             panelModoRz.Visible = false;
                                             panelModoFrenteCaixa.Visible = false;
-                                            using (FormEspera fs = new FormEspera(obtemDadosInstalacaoRetaguardas))
+                                            using (FormEspera fEspera = new FormEspera(obtemDadosInstalacaoRetaguardas))
                                             {
-                                                fs.ShowDialog(this);
-                                                if (!fs.retorno.Ok)
+                                                fEspera.ShowDialog(this);
+                                                if (!fEspera.retorno.Ok)
                                                 {
                                                     // continue targets the while loop, not the switch.
                                                     // The wait form is disposed and the login dialog
@@ -157,8 +157,8 @@ namespace Adaptive.Launcher
                                             }
                                             // Retaguarda and RZ Business share the same fetch and
                                             // the same array payload.
-                                            var DadosInstalacao = (DadosInstalacaoRetaguarda[])JsonConvert.DeserializeObject(dadosJson, typeof(DadosInstalacaoRetaguarda[]));
-                                            panelModoRetaguarda.ConfiguraPainel(this, launcher, DadosInstalacao);
+                                            var dadosInstalacao = JsonConvert.DeserializeObject<DadosInstalacaoRetaguarda[]>(dadosJson);
+                                            panelModoRetaguarda.ConfiguraPainel(this, launcher, dadosInstalacao);
                                             panelModoRetaguarda.RefreshPanel();
                                             panel = panelModoRetaguarda;
                                             panelBottom1.MudaLabelBotaoAplicar("&Conectar");
@@ -173,16 +173,16 @@ namespace Adaptive.Launcher
                                             panelModoRz.Visible = true;
                                             panelModoFrenteCaixa.Visible = false;
                                             panelModoRetaguarda.Visible = false;
-                                            using (FormEspera fs = new FormEspera(obtemDadosInstalacaoRetaguardas))
+                                            using (FormEspera fEspera = new FormEspera(obtemDadosInstalacaoRetaguardas))
                                             {
-                                                fs.ShowDialog(this);
-                                                if (!fs.retorno.Ok)
+                                                fEspera.ShowDialog(this);
+                                                if (!fEspera.retorno.Ok)
                                                 {
                                                     continue;
                                                 }
                                             }
-                                            var DadosInstalacao = (DadosInstalacaoRetaguarda[])JsonConvert.DeserializeObject(dadosJson, typeof(DadosInstalacaoRetaguarda[]));
-                                            panelModoRz.ConfiguraPainel(this, launcher, DadosInstalacao);
+                                            var dadosInstalacao = JsonConvert.DeserializeObject<DadosInstalacaoRetaguarda[]>(dadosJson);
+                                            panelModoRz.ConfiguraPainel(this, launcher, dadosInstalacao);
                                             panelModoRz.RefreshPanel();
                                             panel = panelModoRz;
                                             panelBottom1.MudaLabelBotaoAplicar("&Conectar");
@@ -190,23 +190,23 @@ namespace Adaptive.Launcher
                                             break;
                                         }
                                     // Covers every mode other than the two above, not only
-                                    // mcFRENTECAIXA.
+                                    // FrenteDeCaixa.
                                     default:
                                         {
                                             panelModoFrenteCaixa.Visible = true;
                                             panelModoRetaguarda.Visible = false;
                                             panelModoRz.Visible = false;
-                                            using (FormEspera fs = new FormEspera(obtemDadosInstalacaoAdaptiveGo))
+                                            using (FormEspera fEspera = new FormEspera(obtemDadosInstalacaoAdaptiveGo))
                                             {
-                                                fs.ShowDialog(this);
-                                                if (!fs.retorno.Ok)
+                                                fEspera.ShowDialog(this);
+                                                if (!fEspera.retorno.Ok)
                                                 {
                                                     continue;
                                                 }
                                             }
-                                            var DadosInstalacaoAdaptiveGO = (DadosInstalacaoAdaptiveGO)JsonConvert.DeserializeObject(dadosJson, typeof(DadosInstalacaoAdaptiveGO));
+                                            var dadosInstalacao = JsonConvert.DeserializeObject<DadosInstalacaoAdaptiveGO>(dadosJson);
                                             config.Dominio = dominio;
-                                            panelModoFrenteCaixa.ConfiguraPainel(this, usuario, launcher, config, DadosInstalacaoAdaptiveGO);
+                                            panelModoFrenteCaixa.ConfiguraPainel(this, usuario, launcher, config, dadosInstalacao);
                                             panelModoFrenteCaixa.Carregar();
                                             panel = panelModoFrenteCaixa;
                                             panelBottom1.MudaLabelBotaoAplicar("&Aplicar Versão");
@@ -214,12 +214,12 @@ namespace Adaptive.Launcher
                                         }
                                 }
                             }
-                            catch (Exception X2)
+                            catch (Exception ex)
                             {
-                                logger.Error(X2);
+                                logger.Error(ex);
                                 // Raw response text is appended only when something was received,
                                 // to help diagnose payloads that fail to deserialize.
-                                MessageBox.Show(this, "Erro ao tentar ler dados retornados pelo AdaptiveGO: " + X2.Message + (dadosJson.Equals(string.Empty) ? "" : " Dados retornados: [" + dadosJson + "]"), "Erro", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                                MessageBox.Show(this, "Erro ao tentar ler dados retornados pelo AdaptiveGO: " + ex.Message + (dadosJson.Equals(string.Empty) ? "" : " Dados retornados: [" + dadosJson + "]"), "Erro", MessageBoxButtons.OK, MessageBoxIcon.Error);
                                 continue;
                             }
                         }
@@ -234,27 +234,27 @@ namespace Adaptive.Launcher
                             dados["AdaptiveLauncher"].Add("Users", string.Empty);
                         }
                         // Tratando chave users para coloca último usuario autenticado na 1a posição para conveniencia do usuário.
-                        var keys = dados["AdaptiveLauncher"]["Users"].Split('|').ToList();
-                        var keys2 = new List<string>();
-                        var f = keys.FirstOrDefault(u => u.ToLower().Split(';')[0] == fLogin.Usuario.ToLower()) ?? fLogin.Usuario.ToLower();
-                        keys2.Add(f);
-                        foreach (var key in keys.Where(u => u.ToLower().Split(';')[0] != fLogin.Usuario.ToLower()))
+                        var usuarios = dados["AdaptiveLauncher"]["Users"].Split('|').ToList();
+                        var usuariosOrdenados = new List<string>();
+                        var usuarioAtual = usuarios.FirstOrDefault(u => u.ToLower().Split(';')[0] == fLogin.Usuario.ToLower()) ?? fLogin.Usuario.ToLower();
+                        usuariosOrdenados.Add(usuarioAtual);
+                        foreach (var key in usuarios.Where(u => u.ToLower().Split(';')[0] != fLogin.Usuario.ToLower()))
                         {
-                            keys2.Add(key);
+                            usuariosOrdenados.Add(key);
                         }
-                        dados["AdaptiveLauncher"]["Users"] = string.Join("|", keys2);
+                        dados["AdaptiveLauncher"]["Users"] = string.Join("|", usuariosOrdenados);
                         AdaptiveCNF.ForceWriteINI(dados);
                         // Reached only after a successful fetch and panel setup.
                         break;
                     }
                 } // while (true)
             }
-            catch (Exception X2)
+            catch (Exception ex)
             {
                 // Any failure outside the per-attempt handler ends the application instead of
                 // offering another login.
-                MessageBox.Show(this, "Erro: " + X2.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                logger.Error(X2);
+                MessageBox.Show(this, "Erro: " + ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                logger.Error(ex);
                 Application.Exit();
             }
         }

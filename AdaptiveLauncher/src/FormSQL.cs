@@ -41,10 +41,10 @@ namespace Adaptive.Launcher
             doExecutarConsulta();
         }
 
-        private string substituiPalavrasChaves(string query)
+        private string removePalavrasChave(string query)
         {
-            bool b = true;
-            while (b)
+            bool restamPalavrasChave = true;
+            while (restamPalavrasChave)
             {
                 if (query.ToUpper().Contains("COMMIT") || query.ToUpper().Contains("BEGIN"))
                 {
@@ -59,7 +59,7 @@ namespace Adaptive.Launcher
                 }
                 else
                 {
-                    b = false; 
+                    restamPalavrasChave = false; 
                 }
 
             }
@@ -98,17 +98,17 @@ namespace Adaptive.Launcher
                 gridResult.Columns.Clear();
 
                 using (var conn = new PgSqlConnection(connStr.ToString()))
-                using (var conn2 = new PgSqlConnection(connStr.ToString()))
+                using (var connLog = new PgSqlConnection(connStr.ToString()))
                 {
                     conn.Open();
-                    conn2.Open();
+                    connLog.Open();
 
-                    PgSqlTransaction tr = null;
+                    PgSqlTransaction transacao = null;
                     string queryFinal = query;
                     if(isQueryTabelaComandoSQL)
                     {
-                        tr = conn.BeginTransaction(IsolationLevel.ReadCommitted);
-                        queryFinal = substituiPalavrasChaves(query);
+                        transacao = conn.BeginTransaction(IsolationLevel.ReadCommitted);
+                        queryFinal = removePalavrasChave(query);
                     }
                         
 
@@ -127,17 +127,17 @@ namespace Adaptive.Launcher
                         if (ds.Tables.Count == 0)
                             ds.Tables.Add();
 
-                        IList<DataColumn> removeRows = new List<DataColumn>();
+                        IList<DataColumn> colunasRemover = new List<DataColumn>();
                         foreach (DataColumn column in ds.Tables[0].Columns)
                         {
                             if (column.DataType == typeof(Byte[]) || column.ColumnName.ToLower().Contains("checksum"))
                             {
-                                removeRows.Add(column);
+                                colunasRemover.Add(column);
                             }
                         }
-                        foreach (DataColumn item in removeRows)
+                        foreach (DataColumn item in colunasRemover)
                         {
-                            ds.Tables[0].DefaultView.Table.Columns.Remove(item);
+                            ds.Tables[0].Columns.Remove(item);
                         }
 
 
@@ -148,11 +148,11 @@ namespace Adaptive.Launcher
                         lblResult.Text = bindingSource1.Count + " registros retornados.";
                     }
 
-                    logComando(conn2, usuario, query);
+                    logComando(connLog, usuario, query);
 
                     if (isQueryTabelaComandoSQL)
                     {
-                        tr.Rollback();
+                        transacao.Rollback();
                     }
                 }
                 gridResult.Refresh();
@@ -367,19 +367,19 @@ namespace Adaptive.Launcher
             logger.Trace(string.Empty);
             try
             {
-                string pgDumpPath = string.Empty;
-                PUUtil.BuscarArquivoPostgresql("pg_restore.exe", ref pgDumpPath, string.Empty);
+                string pgRestorePath = string.Empty;
+                PUUtil.BuscarArquivoPostgresql("pg_restore.exe", ref pgRestorePath, string.Empty);
 
-                if (pgDumpPath.Equals(string.Empty))
+                if (pgRestorePath.Equals(string.Empty))
                 {
                     openFileDialogExe.FileName = "pg_restore.exe";
                     openFileDialogExe.Title = "Caminho para o pg_restore.exe";
                     if (openFileDialogExe.ShowDialog() != DialogResult.OK)
                         return;
-                    pgDumpPath = openFileDialogExe.FileName;
+                    pgRestorePath = openFileDialogExe.FileName;
                 }
 
-                if (!File.Exists(pgDumpPath))
+                if (!File.Exists(pgRestorePath))
                 {
                     MessageBox.Show(this, "pg_restore.exe não encontrado..", "Erro", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return;
@@ -396,7 +396,7 @@ namespace Adaptive.Launcher
 
                 var output = new StringBuilder();
 
-                var process = new Process { StartInfo = { FileName = pgDumpPath, Arguments = arguments, RedirectStandardOutput = true, RedirectStandardError = true } };
+                var process = new Process { StartInfo = { FileName = pgRestorePath, Arguments = arguments, RedirectStandardOutput = true, RedirectStandardError = true } };
 
                 process.OutputDataReceived += (sender, args) => output.AppendLine(args.Data);
                 process.ErrorDataReceived += (sender, args) => output.AppendLine(args.Data);

@@ -12,12 +12,12 @@ namespace Adaptive.Launcher
     public class FormStatusAtualizacao : Form
     {
         private static NLog.Logger logger = NLog.LogManager.GetCurrentClassLogger();
-        private delegate void wAtualizaStatus(Label l, ProgressBar p, string s);
+        private delegate void wAtualizaStatus(Label label, ProgressBar barra, string mensagem);
         private AdaptiveLauncher launcher;
         private ConfigAdaptiveLauncher config;
-        private DadosInstalacaoAdaptiveGO di;
+        private DadosInstalacaoAdaptiveGO dadosInstalacao;
         private bool retaguarda;
-        private DadosInstalacaoRetaguarda dr;
+        private DadosInstalacaoRetaguarda dadosRetaguarda;
         private bool modoConfiguracao;
         private ModoConfiguracao modo;
         private IContainer components;
@@ -27,7 +27,7 @@ namespace Adaptive.Launcher
         private string ultimaMsg = string.Empty;
         public string UltimaMsg { get { return ultimaMsg; } }
 
-        public FormStatusAtualizacao(AdaptiveLauncher launcher, ConfigAdaptiveLauncher config, DadosInstalacaoAdaptiveGO di)
+        public FormStatusAtualizacao(AdaptiveLauncher launcher, ConfigAdaptiveLauncher config, DadosInstalacaoAdaptiveGO dadosInstalacao)
         {
             Font = DesignUtil.ObtemFonte();
             InitializeComponent();
@@ -35,7 +35,7 @@ namespace Adaptive.Launcher
             Text += " 2.0.4 - " + DesignUtil.ModoS(ModoConfiguracao.FrenteDeCaixa);
             this.launcher = launcher;
             this.config = config;
-            this.di = di;
+            this.dadosInstalacao = dadosInstalacao;
         }
 
         private void resize()
@@ -47,7 +47,7 @@ namespace Adaptive.Launcher
             this.label1.Location = new Point(13, 162);
         }
 
-        public FormStatusAtualizacao(AdaptiveLauncher launcher, bool modoConfiguracao, DadosInstalacaoRetaguarda dr, ModoConfiguracao modo)
+        public FormStatusAtualizacao(AdaptiveLauncher launcher, bool modoConfiguracao, DadosInstalacaoRetaguarda dadosRetaguarda, ModoConfiguracao modo)
         {
             Font = DesignUtil.ObtemFonte();
             InitializeComponent();
@@ -55,49 +55,49 @@ namespace Adaptive.Launcher
             this.modo = modo;
             Text += " 2.0.4 - " + DesignUtil.ModoS(modo);
             this.launcher = launcher;
-            this.dr = dr;
+            this.dadosRetaguarda = dadosRetaguarda;
             this.modoConfiguracao = modoConfiguracao;
         }
 
-        private void atualizaStatusDelegate(string s)
+        private void atualizaStatusDelegate(string mensagem)
         {
-            logger.Debug(s);
+            logger.Debug(mensagem);
 
             wAtualizaStatus w = atualizaStatus;
             // The worker thread may not touch controls directly; Invoke runs the update on the UI
             // thread and waits for it to finish.
-            Invoke(w, this.label1, this.progressBar1, s);
-            ultimaMsg = s;
+            Invoke(w, this.label1, this.progressBar1, mensagem);
+            ultimaMsg = mensagem;
         }
 
-        private void atualizaStatus(Label l, ProgressBar p, string s)
+        private void atualizaStatus(Label label, ProgressBar barra, string mensagem)
         {
-            l.Text = s;
-            l.Refresh();
+            label.Text = mensagem;
+            label.Refresh();
 
             // The bar is shown only while a download message is on screen.
-            if (s.Contains("Baixando"))
-                p.Visible = true;
+            if (mensagem.Contains("Baixando"))
+                barra.Visible = true;
             else
-                p.Visible = false;
+                barra.Visible = false;
 
-            if (s.Contains("%)"))
+            if (mensagem.Contains("%)"))
             {
                 // Takes the text from the first "(" and strips "(" and "%)", so "Baixando arquivo
                 // (45%)" yields 45; any other text left between them makes the conversion throw.
-                int percent = Convert.ToInt32(s.Substring(s.IndexOf("(")).Replace("(", "").Replace("%)", ""));
+                int percentual = Convert.ToInt32(mensagem.Substring(mensagem.IndexOf("(")).Replace("(", "").Replace("%)", ""));
                 // Incrementing by the difference from the current value sets the bar to the
                 // percentage, and moves it back when the new value is lower.
-                p.Increment(percent - p.Value);
-                p.Refresh();
+                barra.Increment(percentual - barra.Value);
+                barra.Refresh();
             }
         }
 
         public void IniciaThread()
         {
-            Thread w = new Thread(work);
-            w.Priority = ThreadPriority.Highest;
-            w.Start();
+            Thread thread = new Thread(work);
+            thread.Priority = ThreadPriority.Highest;
+            thread.Start();
         }
 
         private void FormStatusAtualizacao_Load(object sender, EventArgs e)
@@ -114,30 +114,30 @@ namespace Adaptive.Launcher
             if (retaguarda)
             {
                 if(modo == ModoConfiguracao.Retaguarda)
-                    launcher.InstanciarRetaguarda(dr.dominio, dr.porta, dr.chave, false);
+                    launcher.InstanciarRetaguarda(dadosRetaguarda.dominio, dadosRetaguarda.porta, dadosRetaguarda.chave, false);
                 else
                 {
                     bool configurado = true;
                     // The alias is read from AliasRZ.ini only when none was supplied; without that
                     // file the instance is not set up and the message is shown instead.
-                    if (String.IsNullOrEmpty(dr.alias_rz))
+                    if (String.IsNullOrEmpty(dadosRetaguarda.alias_rz))
                     {
                         //ProgramData\RzBusiness\[dominio]\AliasRZ.ini
-                        string s1 = Path.GetPathRoot(Environment.GetFolderPath(Environment.SpecialFolder.Windows));
-                        string s2 = Path.Combine(Path.Combine(s1, "ProgramData"), "RzBusiness", dr.dominio);
-                        string f = Path.Combine(s2, "AliasRZ.ini");
+                        string raiz = Path.GetPathRoot(Environment.GetFolderPath(Environment.SpecialFolder.Windows));
+                        string pastaDominio = Path.Combine(Path.Combine(raiz, "ProgramData"), "RzBusiness", dadosRetaguarda.dominio);
+                        string arquivoAlias = Path.Combine(pastaDominio, "AliasRZ.ini");
 
-                        configurado = File.Exists(f);
+                        configurado = File.Exists(arquivoAlias);
                         if (!configurado)
                         {
                             logger.Error("Não é possível instanciar o RzBusiness pois ainda não foi configurado corretamente.");
                             atualizaStatusDelegate("Não é possível instanciar o RzBusiness pois ainda não foi configurado corretamente.");
                         }
                         else
-                            dr.alias_rz = File.ReadAllText(f);
+                            dadosRetaguarda.alias_rz = File.ReadAllText(arquivoAlias);
                     }
                     if (configurado)
-                        launcher.InstanciarBusiness(dr.dominio, dr.alias_rz, false);
+                        launcher.InstanciarBusiness(dadosRetaguarda.dominio, dadosRetaguarda.alias_rz, false);
                 }
                 
                 // Outside setup mode the whole application ends; in setup mode the dialog closes
@@ -149,7 +149,7 @@ namespace Adaptive.Launcher
             }
             else
             {
-                launcher.ExecutaUpdatePista(config, di, true);
+                launcher.ExecutaUpdatePista(config, dadosInstalacao, true);
                 DialogResult = DialogResult.OK;
             }
         }

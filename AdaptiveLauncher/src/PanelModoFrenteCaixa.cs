@@ -221,15 +221,15 @@ namespace Adaptive.Launcher
 
         private void btnRemoverProduto_Click(object sender, EventArgs e)
         {
-            var s = lvServicos.SelectedItems.Count == 0 ? null : lvServicos.SelectedItems[0].Tag as Servico;
-            if (s == null || s.Dependencia == null || !s.Instalado)
+            var servico = lvServicos.SelectedItems.Count == 0 ? null : lvServicos.SelectedItems[0].Tag as Servico;
+            if (servico == null || servico.Dependencia == null || !servico.Instalado)
             {
                 MessageBox.Show(owner, "Selecione um produto instalado.", "Adaptive Launcher", MessageBoxButtons.OK);
                 return;
             }
             try
             {
-                launcher.DesinstalaDependencia(s);
+                launcher.DesinstalaDependencia(servico);
             }
             catch (Exception ex)
             {

@@ -8,12 +8,12 @@ namespace Adaptive.Launcher
     /// </summary>
     public class PanelModoRetaguarda : PanelModoRzBusiness
     {
-        protected override bool Listar(DadosInstalacaoRetaguarda d)
+        protected override bool Listar(DadosInstalacaoRetaguarda dadosRetaguarda)
         {
             return true;
         }
 
-        protected override ModoConfiguracao ObtemModo(DadosInstalacaoRetaguarda d)
+        protected override ModoConfiguracao ObtemModo(DadosInstalacaoRetaguarda dadosRetaguarda)
         {
             return ModoConfiguracao.Retaguarda;
         }

@@ -52,16 +52,16 @@ namespace Adaptive.Launcher
             this.dadosRetaguardas = dadosRetaguardas.Where(d => Listar(d)).ToArray();
         }
 
-        protected virtual bool Listar(DadosInstalacaoRetaguarda d)
+        protected virtual bool Listar(DadosInstalacaoRetaguarda dadosRetaguarda)
         {
-            return !d.alias_rz.Equals(string.Empty);
+            return !dadosRetaguarda.alias_rz.Equals(string.Empty);
         }
 
-        // A label starting with "business", in any case, selects Business. Every other label,
-        // including an empty one, selects RZ.
-        protected virtual ModoConfiguracao ObtemModo(DadosInstalacaoRetaguarda d)
+        // A label starting with "business", in any case, is instantiated as a back office
+        // (Retaguarda). Every other label, including an empty one, as an RZ instance (Rz).
+        protected virtual ModoConfiguracao ObtemModo(DadosInstalacaoRetaguarda dadosRetaguarda)
         {
-            return (d.label.ToLower().StartsWith("business") ? ModoConfiguracao.Retaguarda : ModoConfiguracao.Rz);
+            return (dadosRetaguarda.label.ToLower().StartsWith("business") ? ModoConfiguracao.Retaguarda : ModoConfiguracao.Rz);
         }
 
         public override bool SalvarConfiguracoes()
@@ -101,11 +101,11 @@ namespace Adaptive.Launcher
                 return;
             }
 
-            DadosInstalacaoRetaguarda d = this.dataGridView1.SelectedRows[0].DataBoundItem as DadosInstalacaoRetaguarda;
+            DadosInstalacaoRetaguarda instancia = this.dataGridView1.SelectedRows[0].DataBoundItem as DadosInstalacaoRetaguarda;
 
-            var modo = ObtemModo(d);
+            var modo = ObtemModo(instancia);
 
-            using (FormStatusAtualizacao form = new FormStatusAtualizacao(this.launcher, true, d, modo))
+            using (FormStatusAtualizacao form = new FormStatusAtualizacao(this.launcher, true, instancia, modo))
             {
                 form.Owner = owner;
 
@@ -117,17 +117,17 @@ namespace Adaptive.Launcher
                     MessageBox.Show(this.owner, form.UltimaMsg, "Adaptive Launcher", MessageBoxButtons.OK);
 
                 if (this.cbxCriarAtalho.Checked)
-                    criarAtalho(d);
+                    criarAtalho(instancia);
             }
         }
 
-        private void criarAtalho(DadosInstalacaoRetaguarda d)
+        private void criarAtalho(DadosInstalacaoRetaguarda instancia)
         {
             var entryAssemblyPath = System.IO.Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
 
             // The icon sits under Retaguarda\<dominio> beside the launcher. It exists only once
             // the instance is installed, so without it no shortcut is made.
-            string iconFile = System.IO.Path.Combine(System.IO.Path.Combine(entryAssemblyPath, "Retaguarda", d.dominio), "Petros.ico");
+            string iconFile = System.IO.Path.Combine(System.IO.Path.Combine(entryAssemblyPath, "Retaguarda", instancia.dominio), "Petros.ico");
 
             if (!System.IO.File.Exists(iconFile))
             {
@@ -138,19 +138,19 @@ namespace Adaptive.Launcher
             try
             {
                 // The WSH shell COM object is created late-bound from its CLSID.
-                Type t = Type.GetTypeFromCLSID(new Guid("72C24DD5-D70A-438B-8A42-98424B88AFB8")); //Windows Script Host Shell Object
-                WshShell shell = (WshShell)Activator.CreateInstance(t);
-                var lnk = shell.CreateShortcut(Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + "\\Petros " + d.dominio + ".lnk") as IWshShortcut;
-                lnk.TargetPath = System.IO.Path.Combine(entryAssemblyPath, "AdaptiveLauncherService.exe");
+                Type tipoShell = Type.GetTypeFromCLSID(new Guid("72C24DD5-D70A-438B-8A42-98424B88AFB8")); //Windows Script Host Shell Object
+                WshShell shell = (WshShell)Activator.CreateInstance(tipoShell);
+                var atalho = shell.CreateShortcut(Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + "\\Petros " + instancia.dominio + ".lnk") as IWshShortcut;
+                atalho.TargetPath = System.IO.Path.Combine(entryAssemblyPath, "AdaptiveLauncherService.exe");
                 // The shortcut relaunches the service with domain, port and key joined by ';', for
                 // example "--instanciar loja01;8080;abc".
-                lnk.Arguments = "--instanciar " + d.dominio + ";" + d.porta + ";" + d.chave;
+                atalho.Arguments = "--instanciar " + instancia.dominio + ";" + instancia.porta + ";" + instancia.chave;
                 // 1 means a normal window.
-                lnk.WindowStyle = 1;
-                lnk.Description = "Petros - " + d.dominio;
-                lnk.WorkingDirectory = entryAssemblyPath;
-                lnk.IconLocation = iconFile;
-                lnk.Save();
+                atalho.WindowStyle = 1;
+                atalho.Description = "Petros - " + instancia.dominio;
+                atalho.WorkingDirectory = entryAssemblyPath;
+                atalho.IconLocation = iconFile;
+                atalho.Save();
 
                 MessageBox.Show(this, "Atalho criado com sucesso.", "Adaptive Launcher", MessageBoxButtons.OK);
             }

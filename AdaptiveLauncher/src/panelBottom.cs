@@ -63,9 +63,9 @@ namespace Adaptive.Launcher {
         /// </summary>
         private void instalar(string exe)
         {
-            string path = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly().Location);
-            var dirFile = Path.Combine(path, exe);
-            if (!File.Exists(dirFile))
+            string pasta = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly().Location);
+            var caminhoInstalador = Path.Combine(pasta, exe);
+            if (!File.Exists(caminhoInstalador))
             {
                 MessageBox.Show(this, $"Dependência não disponível. Favor baixar e instalar o novo Adaptive Launcher disponível em https://downloads.example/InstaladorLauncher.exe", "Erro", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 
@@ -78,7 +78,7 @@ namespace Adaptive.Launcher {
             // declined or the installer can't start, the error is shown. The started process is
             // not awaited.
             infoProcess.Verb = "runas";
-            infoProcess.FileName = dirFile;
+            infoProcess.FileName = caminhoInstalador;
             try
             {
                 System.Diagnostics.Process.Start(infoProcess)?.Dispose();
