@@ -133,7 +133,7 @@ namespace AdaptiveLauncher.Tests
         }
 
         [Fact]
-        public void S6_LoginConfiguraBancoEInstalaVersao()
+        public void LoginConfiguraBancoEInstalaVersao()
         {
             var recusa = Assert.ThrowsAny<Exception>(() => launcher.ObtemDadosInstalacaoAdaptiveGo(false, "loja01", string.Empty, "demo@loja.example", "errada", string.Empty));
             Assert.Equal("Usuário ou senha inválidos.", recusa.Message);
@@ -237,7 +237,7 @@ namespace AdaptiveLauncher.Tests
         }
 
         [Fact]
-        public void Q1_ConsoleSqlPreencheGradeAlteraEBloqueiaAuditoria()
+        public void ConsoleSqlPreencheGradeAlteraEBloqueiaAuditoria()
         {
             var banco = ambiente.NovoBanco("CREATE TABLE produto(id int, nome text)", "INSERT INTO produto VALUES (1, 'Gasolina'), (2, 'Etanol')");
             using (var form = new FormSQL("teste", ambiente.Config(banco, "postgres", "postgres"), false))
@@ -268,7 +268,7 @@ namespace AdaptiveLauncher.Tests
         }
 
         [Fact]
-        public void P2_TabelaDeAuditoriaCriadaETrustVisto()
+        public void TabelaDeAuditoriaCriadaETrustVisto()
         {
             var banco = ambiente.NovoBanco("SELECT 1");
             var config = ambiente.Config(banco, "postgres", "postgres");
@@ -302,7 +302,7 @@ namespace AdaptiveLauncher.Tests
         }
 
         [Fact]
-        public void S7S8_PaineisListamAsInstanciasDoUsuario()
+        public void PaineisListamAsInstanciasDoUsuario()
         {
             var dados = JsonConvert.DeserializeObject<DadosInstalacaoRetaguarda[]>(launcher.ObtemDadosInstalacaoRetaguardas("demo@loja.example", "demo123", string.Empty));
             using (var form = new Form())

@@ -35,7 +35,7 @@ namespace AdaptiveLauncher.Tests
         }
 
         [Fact]
-        public void E1_GravaELeIniDaPastaGuardandoCopiaAnterior()
+        public void GravaELeIniDaPastaGuardandoCopiaAnterior()
         {
             var cnf = new Dictionary<string, IDictionary<string, string>>
             {
@@ -101,7 +101,7 @@ namespace AdaptiveLauncher.Tests
         }
 
         [Fact]
-        public void E5_ObtemHoraOficialDoServidorNtpDoIni()
+        public void ObtemHoraOficialDoServidorNtpDoIni()
         {
             string ini = Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), "Adaptive.ini");
             string anterior = File.Exists(ini) ? File.ReadAllText(ini) : null;

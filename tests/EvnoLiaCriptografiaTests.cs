@@ -42,7 +42,7 @@ namespace AdaptiveLauncher.Tests
         }
 
         [Fact]
-        public void E2_CriptografiaEHashes()
+        public void CriptografiaEHashes()
         {
             string cifrado = PelvaLioHelper.EncryptRijndael("{\"DbName\":\"petros\"}");
             Assert.Equal("{\"DbName\":\"petros\"}", PelvaLioHelper.DecryptRijndael(cifrado));
@@ -65,7 +65,7 @@ namespace AdaptiveLauncher.Tests
         }
 
         [Fact]
-        public void E4_RsaCifraAssinaEVerifica()
+        public void RsaCifraAssinaEVerifica()
         {
             string privada = Pem(chaves), publica = Pem(chaves.Public);
 
@@ -97,7 +97,7 @@ namespace AdaptiveLauncher.Tests
         }
 
         [Fact]
-        public void E8_EmpresaAbreCertificadoComSenhaCifrada()
+        public void EmpresaAbreCertificadoComSenhaCifrada()
         {
             var gerador = new X509V3CertificateGenerator();
             var nome = new Org.BouncyCastle.Asn1.X509.X509Name("CN=Loja Teste");

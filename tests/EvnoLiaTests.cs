@@ -26,7 +26,7 @@ namespace AdaptiveLauncher.Tests
         }
 
         [Fact]
-        public void E3_CompactaEDescompacta()
+        public void CompactaEDescompacta()
         {
             Assert.Equal(conteudo, PelvaLioHelper.DescompactarArquivo(PelvaLioHelper.CompactaArrayByte(conteudo)));
             Assert.Equal("<nota>ação</nota>", PelvaLioHelper.DescompactaBase64Gzip(Convert.ToBase64String(
@@ -68,7 +68,7 @@ namespace AdaptiveLauncher.Tests
         }
 
         [Fact]
-        public void E6_AjudantesDeTextoArquivoEMaquina()
+        public void AjudantesDeTextoArquivoEMaquina()
         {
             Assert.Equal("select * from t;from t;", PelvaLioHelper.RemoveExpressoesBloqueadas("select * from t; delete from t;"));
             Assert.Equal("weekend, legend;from t", PelvaLioHelper.RemoveExpressoesBloqueadas("weekend, legend; DROP from t"));
@@ -93,7 +93,7 @@ namespace AdaptiveLauncher.Tests
         }
 
         [Fact]
-        public void E7_SerializaEDeserializaObjeto()
+        public void SerializaEDeserializaObjeto()
         {
             var trabalho = new Trabalho { IdTrabalho = "T1", Descricao = "a\r\nb" };
             var copia = BinaryUtil.DeserializaObjeto<Trabalho>(BinaryUtil.SerializaObjeto(trabalho));
@@ -103,7 +103,7 @@ namespace AdaptiveLauncher.Tests
         }
 
         [Fact]
-        public void E8_ConfiguracaoServidorLidaDaLinha()
+        public void ConfiguracaoServidorLidaDaLinha()
         {
             var config = new ConfiguracaoServidorVO("usuario@Matriz", "Servidor=srv; Porta=9100", false);
             Assert.Equal("Matriz (srv:9100)", config.ObtemTextoDisplay());
@@ -115,7 +115,7 @@ namespace AdaptiveLauncher.Tests
         }
 
         [Fact]
-        public void E8_ScriptsAssinaturaDeTrabalhoEETL()
+        public void ScriptsAssinaturaDeTrabalhoEETL()
         {
             Func<string, bool, EtapaTrabalho> etapa = (id, habilitado) => new EtapaTrabalho
             {
@@ -136,7 +136,7 @@ namespace AdaptiveLauncher.Tests
         }
 
         [Fact]
-        public void E8_ArvoreMenuAuditoriaListasECampos()
+        public void ArvoreMenuAuditoriaListasECampos()
         {
             var raiz = new ArvoreMenu("R", "Raiz", "", false);
             var filha = new ArvoreMenu("F", "Filha", "", false);
