@@ -227,10 +227,10 @@ namespace EvnoLia.PelvaLio.Util
                 config.Add(secao, new Dictionary<String, String>());
                 foreach (String eachLine in allLines)
                 {
-                    long seccaoPos = eachLine.IndexOf("[");
+                    long secaoPos = eachLine.IndexOf("[");
                     // A header only needs a "[" before some "]"; the section name is the whole
                     // line with the brackets removed, so "[A] x" becomes "A x".
-                    if ((seccaoPos >= 0) && (seccaoPos < eachLine.IndexOf("]")))
+                    if ((secaoPos >= 0) && (secaoPos < eachLine.IndexOf("]")))
                     {
                         secao = eachLine.Replace("[", "").Replace("]", "");
                         // A repeated header does not clear its section, so its keys merge into the
